@@ -4,8 +4,8 @@ public class SkullEnemy : BaseEnemy {
 	public AnimationController lightningAnimation;
 	
 	void Start () {
-		// Only shots and sword swings can damage this enemy.
-		vulnerabilities = (int) VulnerabilityTypes.Shot | (int) VulnerabilityTypes.SwingSword;	
+		// Only cannon shots and lightning swipes can damage this enemy.
+		vulnerabilities = (int) VulnerabilityTypes.CANNON | (int) VulnerabilityTypes.LIGHTNING;	
 	}
 	public override int GetPointValue () {
 		return 3;

@@ -1,0 +1,36 @@
+using System.IO;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A fresh engine with the host's main camera and a temporary progress file, for tests that need no scene.</summary>
+static class World
+{
+	public static void Fresh()
+	{
+		PlayerPrefs.filePath = Path.GetTempFileName();
+		Engine.output = null;
+		Engine.Reset();
+		Random.seed = 1;
+		GameObject cam = new GameObject("Main Camera");
+		Camera c = cam.AddComponent<Camera>();
+		c.orthographicSize = 8;
+		cam.transform.position = new Vector3(0, 20, 0);
+		cam.transform.rotation = Quaternion.Euler(90, 180, 0);
+	}
+
+	public static void Run(float seconds)
+	{
+		for (float t = 0; t < seconds; t += Engine.frameStep) Engine.Step();
+	}
+
+	public static void Near(Vector2 expected, Vector2 actual)
+	{
+		Xunit.Assert.True((expected - actual).magnitude < 0.01f, "expected " + expected + ", got " + actual);
+	}
+
+	public static T Add<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+}
