@@ -34,3 +34,31 @@ static class World
 		return new GameObject(name).AddComponent<T>();
 	}
 }
+
+/// <summary>The phone through the host: each Start is a new start of the program on the same progress file.</summary>
+class Phone
+{
+	public readonly string progressFile = Path.GetTempFileName();
+	System.Text.StringBuilder printed = new System.Text.StringBuilder();
+
+	public Phone() { File.Delete(progressFile); }
+
+	/// <summary>Starts the program at Menu and runs the commands; returns what was printed.</summary>
+	public string Start(params string[] commands)
+	{
+		printed.Clear();
+		Host.Start(line => printed.AppendLine(line), progressFile);
+		Do(commands);
+		return printed.ToString();
+	}
+
+	/// <summary>Runs more commands; returns what they printed.</summary>
+	public string Do(params string[] commands)
+	{
+		int from = printed.Length;
+		foreach (string command in commands) Host.Do(command);
+		return printed.ToString(from, printed.Length - from);
+	}
+
+	public string Gui() { return Do("gui"); }
+}

@@ -41,6 +41,16 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>The components of that type on active objects, in creation order.</summary>
+		public static T[] FindObjectsOfType<T>() where T : Component
+		{
+			List<T> found = new List<T>();
+			foreach (GameObject go in Engine.objects)
+				if (go && go.active)
+					foreach (Component c in go.components) if (c && c is T) found.Add((T)c);
+			return found.ToArray();
+		}
+
 		public static Object Instantiate(Object original)
 		{
 			GameObject source = original as GameObject ?? (original as Component).gameObject;
@@ -61,7 +71,7 @@ namespace UnityEngine
 		public GameObject(string name)
 		{
 			this.name = name;
-			transform = new Transform();
+			transform = new Transform { name = name };
 			transform.gameObject = this;
 			components.Add(transform);
 			Engine.objects.Add(this);
