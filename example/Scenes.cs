@@ -9,7 +9,10 @@ public static partial class Scenes
 {
 	public static List<string> Names()
 	{
-		return new List<string> { "Menu", "Intro", "Trophies", "AreaSelect", "Shop", "Results", "End" };
+		List<string> names = new List<string> { "Menu", "Intro", "Trophies", "AreaSelect", "Shop", "Results", "End" };
+		for (int n = 0; n <= ProgressTracker.LAST_LEVEL; n++)
+			if (n % 7 < 5) names.Add("ScrollingLevel " + n);
+		return names;
 	}
 
 	public static void Build(string name)
@@ -24,6 +27,10 @@ public static partial class Scenes
 			case "AreaSelect": AreaSelect(); break;
 			case "Trophies": Trophies(); break;
 			case "End": Add<EndController>("End"); break;
+			default:
+				int number = int.Parse(name.Substring("ScrollingLevel ".Length));
+				NormalLevel(number);
+				break;
 		}
 	}
 
@@ -108,6 +115,7 @@ public static partial class Scenes
 		ResultsScreen results = Add<ResultsScreen>("Results");
 		results.numberLabels = Styles("digit", 10);
 		results.backViewResultsTexture = Tex("backViewResults");
+		results.resultsScreenYPercents = new[] { 0.2f, 0.277f, 0.428f, 0.51f, 0.683f, 0.76f };
 	}
 
 	static void Shop()

@@ -96,7 +96,7 @@ public class MenuTests
 		Assert.Contains("label text1", phone.Gui());
 		string rest = phone.Do("tap 240 400", "wait 4", "tap 240 400", "wait 4");
 		Assert.Contains("sound beep", rest);
-		Assert.Contains("ScrollingLevel 0", rest);
+		Assert.Contains("scene ScrollingLevel 0", rest);
 	}
 
 	[Fact]
@@ -110,10 +110,11 @@ public class MenuTests
 		Assert.Equal(130, Number(gui, 342));
 		Assert.Equal(0, Number(gui, 408));
 		Assert.Equal(130, Number(gui, 546));
+		Assert.Equal(130, Number(gui, 608));
 		Assert.Contains("label newHighScoreBanner", gui);
 		Assert.Contains("scene Shop", phone.Do("press nextButton"));
 		phone.Do("load Results");
-		Assert.Contains("ScrollingLevel 2", phone.Do("press menuButton"));
+		Assert.Contains("scene ScrollingLevel 2", phone.Do("press menuButton"));
 
 		phone = WonLevel(ProgressTracker.LAST_LEVEL, 50, 0);
 		Assert.Contains("scene End", phone.Do("load Results", "wait 1", "press nextButton"));
@@ -138,7 +139,7 @@ public class MenuTests
 		Assert.Contains("scene Menu", phone.Do("press menuButton"));
 		phone.Start("press continueButton", "press shopButton");
 		Assert.Equal(1, Tracker.GetUpgradeLevel(ProgressTracker.UpgradeType.BOMB));
-		Assert.Contains("ScrollingLevel 1", phone.Do("press nextButton"));
+		Assert.Contains("scene ScrollingLevel 1", phone.Do("press nextButton"));
 	}
 
 	[Fact]
@@ -159,7 +160,7 @@ public class MenuTests
 		string locked = phone.Do("tap 200 700", "wait 1");
 		Assert.Contains("sound swish", locked);
 		Assert.DoesNotContain("ScrollingLevel", locked);
-		Assert.Contains("ScrollingLevel 1", phone.Do("tap 200 300", "wait 1"));
+		Assert.Contains("scene ScrollingLevel 1", phone.Do("tap 200 300", "wait 1"));
 		phone.Do("load AreaSelect");
 		Assert.Contains("scene Menu", phone.Do("press backButton"));
 	}

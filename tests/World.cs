@@ -40,6 +40,7 @@ class Phone
 {
 	public readonly string progressFile = Path.GetTempFileName();
 	System.Text.StringBuilder printed = new System.Text.StringBuilder();
+	int seen;
 
 	public Phone() { File.Delete(progressFile); }
 
@@ -47,17 +48,19 @@ class Phone
 	public string Start(params string[] commands)
 	{
 		printed.Clear();
+		seen = 0;
 		Host.Start(line => printed.AppendLine(line), progressFile);
 		Do(commands);
 		return printed.ToString();
 	}
 
-	/// <summary>Runs more commands; returns what they printed.</summary>
+	/// <summary>Runs more commands; returns what was printed since the last call.</summary>
 	public string Do(params string[] commands)
 	{
-		int from = printed.Length;
 		foreach (string command in commands) Host.Do(command);
-		return printed.ToString(from, printed.Length - from);
+		string text = printed.ToString(seen, printed.Length - seen);
+		seen = printed.Length;
+		return text;
 	}
 
 	public string Gui() { return Do("gui"); }

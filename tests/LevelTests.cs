@@ -1,0 +1,156 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The normal levels played through the host: the ship, the weapons, the enemies, hits and pause.</summary>
+public class LevelTests
+{
+	static T Find<T>() where T : Component { return (T)Object.FindObjectOfType(typeof(T)); }
+
+	static LevelManager Manager { get { return Find<LevelManager>(); } }
+
+	/// <summary>A new game, then the level opened directly.</summary>
+	static Phone Level(int number, bool hard = false)
+	{
+		Phone phone = new Phone();
+		phone.Start("press newGameButton", "press normalGameButton");
+		if (hard) ProgressTracker.progressTracker.OnNewGame(true);
+		phone.Do("load ScrollingLevel " + number);
+		return phone;
+	}
+
+	[Fact]
+	public void ALevelRunsFromTheIntroToItsResults()
+	{
+		Phone phone = new Phone();
+		string run = phone.Start("press newGameButton", "press normalGameButton", "wait 3", "tap 240 400", "wait 4", "tap 240 400", "wait 4", "tap 240 400", "wait 4");
+		Assert.Contains("scene ScrollingLevel 0\nsound levelMusic\nsound respawn", run);
+		Assert.Contains("sound running", run);
+		Assert.Contains("PlayerShip 240 700", phone.Do("look"));
+		Assert.Contains("basic(Clone)", phone.Do("wait 1", "look"));
+		phone.Do("swipe 240 700 200 400 0.5", "wait 2");
+		int points = Manager.pointsAcquired;
+		Assert.True(points > 0);
+		Assert.Contains("scene Results", phone.Do("wait 40"));
+		Assert.Equal(0, ProgressTracker.progressTracker.GetHighestLevelCompleted());
+		Assert.Equal(points, ProgressTracker.progressTracker.GetLastEnemiesScore());
+		Assert.Contains("HighestLevel=0", System.IO.File.ReadAllText(phone.progressFile));
+	}
+
+	[Fact]
+	public void ASwipeFromTheShipFiresTheCannon()
+	{
+		Phone phone = Level(2);
+		string fired = phone.Do("wait 2.5", "swipe 240 700 200 400 0.5", "wait 1.3");
+		Assert.Contains("sound cannon", fired);
+		Assert.Contains("sound enemyDeath", fired);
+		Assert.Equal(1, Manager.pointsAcquired);
+	}
+
+	[Fact]
+	public void ASwipeAcrossEnemiesChainsLightning()
+	{
+		Phone phone = Level(2);
+		string chain = phone.Do("wait 2.7", "swipe 140 0 140 250 0.3", "wait 1");
+		Assert.Equal(2, chain.Split('\n').Count(l => l == "sound zap"));
+		Assert.Equal(2, chain.Split('\n').Count(l => l == "sound enemyDeath"));
+		Assert.DoesNotContain("sound cannon", chain);
+		Assert.Equal(2, Manager.pointsAcquired);
+	}
+
+	[Fact]
+	public void ATapPlacesABombThatGoesOffAfterItsFuse()
+	{
+		Phone phone = Level(2);
+		phone.Do("wait 2.7", "tap 140 150");
+		Bomb bomb = Find<Bomb>();
+		Assert.Equal(new Vector3(2, 0, -5), bomb.transform.position);
+		Assert.DoesNotContain("sound bomb", phone.Do("wait 1.2"));
+		string blast = phone.Do("wait 0.8");
+		Assert.Contains("sound bomb\nsound enemyDeath", blast);
+		Assert.Equal(1, Manager.pointsAcquired);
+	}
+
+	[Fact]
+	public void TwoFingersRaiseAShieldThatStopsShots()
+	{
+		Phone phone = Level(2);
+		string held = phone.Do("wait 6", "two 140 600 340 600 1.9", "wait 0.5", "two 140 600 340 600 1.9");
+		Assert.Contains("sound shieldHum", held);
+		Assert.Contains("sound shieldHit", held);
+		Assert.DoesNotContain("sound hit", held);
+		Assert.Equal(PlayerShip.playerShip.maxHits, PlayerShip.playerShip.currentHits);
+	}
+
+	[Fact]
+	public void EnemyKindsActAsTheirClassesSay()
+	{
+		Phone phone = Level(3);
+		bool fired = false;
+		for (int i = 0; i < 80 && !fired; i++)
+			fired = phone.Do("wait 0.25", "look").Contains("teleporter(Clone)") && phone.Do("look").Contains("enemyShotsShot");
+		Assert.True(fired);
+		bool hatched = false;
+		for (int i = 0; i < 40 && !hatched; i++)
+			hatched = phone.Do("wait 0.5") != null && Object.FindObjectsOfType<SquidBabyEnemy>().Any(s => !s.armored && s.transform.position.z >= 0);
+		Assert.True(hatched);
+		phone = Level(4);
+		phone.Do("wait 11.5");
+		Assert.True(Object.FindObjectsOfType<WalkerShotEnemy>().Length >= 2);
+		phone = Level(1);
+		phone.Do("wait 6");
+		SkullEnemy skull = Find<SkullEnemy>();
+		skull.Kill(BaseEnemy.VulnerabilityTypes.BOMB);
+		Assert.True(skull.gameObject.active);
+		Assert.DoesNotContain("sound enemyDeath", phone.Do("wait 0.1"));
+		skull.Kill(BaseEnemy.VulnerabilityTypes.LIGHTNING);
+		Assert.False(skull.gameObject.active);
+		Assert.Contains("sound enemyDeath", phone.Do());
+		Assert.Contains("deathEffectsEffect(Clone)", phone.Do("look"));
+	}
+
+	[Fact]
+	public void HitsCostMarkersThenLivesThenTheLevel()
+	{
+		Phone phone = Level(2);
+		PlayerShip ship = PlayerShip.playerShip;
+		phone.Do("wait 3");
+		ship.TakeHit();
+		Assert.False(ship.hpMarkers[0].gameObject.active);
+		Assert.Contains("sound hit", phone.Do("wait 0.1"));
+		ship.TakeHit();
+		Assert.Contains("sound death", phone.Do("wait 5"));
+		Assert.Equal(0, ship.currentLives);
+		Assert.Equal(ship.maxHits, ship.currentHits);
+		ship.TakeHit();
+		ship.TakeHit();
+		phone.Do("wait 3");
+		Assert.Equal(LevelManager.LevelState.Lost, Manager.levelState);
+		Assert.Contains("failPopup", phone.Do("look"));
+		Assert.Contains("scene ScrollingLevel 2", phone.Do("press retryButton"));
+		phone.Do("wait 1", "key T", "wait 2");
+		Assert.True(Manager.WasLevelLost());
+		Assert.Contains("scene Menu", phone.Do("press menuButton"));
+	}
+
+	[Fact]
+	public void PauseStopsTimeUntilResumed()
+	{
+		Phone phone = Level(0);
+		phone.Do("wait 2", "key Escape");
+		Assert.True(Manager.paused);
+		Assert.Equal(0, Time.timeScale);
+		Vector3 enemy = Find<BaseEnemy>().transform.position;
+		phone.Do("wait 1");
+		Assert.Equal(enemy, Find<BaseEnemy>().transform.position);
+		Assert.Contains("button resumeButton", phone.Gui());
+		phone.Do("press resumeButton");
+		Assert.Equal(1, Time.timeScale);
+		phone.Do("press pauseButton");
+		Assert.True(Manager.paused);
+		phone.Do("press resumeButton", "suspend", "resume");
+		Assert.True(Manager.paused);
+		Assert.Contains("scene Menu", phone.Do("press menuButton"));
+		Assert.Equal(1, Time.timeScale);
+	}
+}
