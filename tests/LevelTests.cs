@@ -153,4 +153,115 @@ public class LevelTests
 		Assert.Contains("scene Menu", phone.Do("press menuButton"));
 		Assert.Equal(1, Time.timeScale);
 	}
+
+	static T Named<T>(string name) where T : Component
+	{
+		return Object.FindObjectsOfType<T>().First(c => c.name == name);
+	}
+
+	[Fact]
+	public void ArmourComesOffFirstAndElitesHitTwiceInHardMode()
+	{
+		Phone phone = Level(4, true);
+		phone.Do("wait 10");
+		BaseEnemy elite = Named<BaseEnemy>("elite(Clone)");
+		Assert.Equal("eliteHard", elite.renderer.material.mainTexture.name);
+		elite.Kill(BaseEnemy.VulnerabilityTypes.CANNON);
+		Assert.True(elite.gameObject.active);
+		Assert.Equal("eliteBare", elite.renderer.material.mainTexture.name);
+		Assert.Contains("sound armorBreak", phone.Do());
+		elite.Kill(BaseEnemy.VulnerabilityTypes.CANNON);
+		Assert.False(elite.gameObject.active);
+		Assert.Equal(1, Manager.pointsAcquired);
+		Assert.Equal("deathEffectsHard", Named<SpecialEffect>("deathEffectsEffect(Clone)").renderer.material.mainTexture.name);
+
+		phone.Do("wait 1.5");
+		BaseEnemy second = Named<BaseEnemy>("elite(Clone)");
+		int hits = PlayerShip.playerShip.currentHits;
+		second.HitPlayer();
+		Assert.Equal(hits - 2, PlayerShip.playerShip.currentHits);
+
+		phone = Level(4);
+		phone.Do("wait 10");
+		hits = PlayerShip.playerShip.currentHits;
+		Named<BaseEnemy>("elite(Clone)").HitPlayer();
+		Assert.Equal(hits - 1, PlayerShip.playerShip.currentHits);
+	}
+
+	[Fact]
+	public void ABlockingEnemyStopsTheCannonBall()
+	{
+		Phone phone = Level(0);
+		phone.Do("wait 7", "swipe 240 700 240 500 0.5");
+		CannonBall shot = Find<CannonBall>();
+		BaseEnemy armoured = Named<BaseEnemy>("armoured(Clone)");
+		shot.transform.position = armoured.transform.position;
+		phone.Do("wait 0.03");
+		Assert.False(shot.gameObject.active);
+		Assert.True(armoured.gameObject.active);
+		Assert.True(armoured.wasHit);
+	}
+
+	[Fact]
+	public void AWaveCompletesOnlyOnceAllItsEnemiesWereHandedOut()
+	{
+		Phone phone = Level(0);
+		EnemyWave wave = Manager.enemyManager.GetComponentsInChildren<EnemyWave>(true).First(w => w.enemyPool.baseEnemy.name == "basic");
+		wave.totalEnemiesInWave = 6;
+		phone.Do("wait 6");
+		Assert.False(wave.isComplete);
+		phone.Do("wait 14");
+		Assert.True(wave.isComplete);
+	}
+
+	[Fact]
+	public void ALevelThatNeedsAllEnemiesDeadWaitsForThem()
+	{
+		Phone phone = Level(0);
+		Manager.allEnemiesMustDie = true;
+		phone.Do("wait 37");
+		BaseEnemy late = Named<EnemyPool>("basicPool").GetAvailable();
+		late.transform.position = new Vector3(3, 0, -9);
+		late.path = null;
+		late.Reset();
+		phone.Do("wait 5");
+		Assert.True(late.gameObject.active);
+		Assert.Equal(LevelManager.LevelState.Running, Manager.levelState);
+		late.Kill(BaseEnemy.VulnerabilityTypes.BOMB);
+		Assert.Contains("scene Results", phone.Do("wait 2"));
+	}
+
+	[Fact]
+	public void TrophyPiecesAreRecordedOnAWinOnly()
+	{
+		Phone phone = Level(0);
+		phone.Do("wait 9");
+		Named<TrophyPieceItem>("trophyPiece(Clone)").Kill(BaseEnemy.VulnerabilityTypes.CANNON);
+		Assert.Contains("sound trophy", phone.Do());
+		Assert.Equal(new[] { 0 }, Manager.trophyPiecesAcquired);
+		phone.Do("key T", "wait 2");
+		Assert.False(ProgressTracker.progressTracker.IsTrophyPieceAcquired(0));
+		phone.Do("press retryButton", "wait 9");
+		Named<TrophyPieceItem>("trophyPiece(Clone)").Kill(BaseEnemy.VulnerabilityTypes.LIGHTNING);
+		Assert.Contains("scene Results", phone.Do("wait 35"));
+		Assert.True(ProgressTracker.progressTracker.IsTrophyPieceAcquired(0));
+		Assert.Equal(10, ProgressTracker.progressTracker.GetLastTrophyScore());
+	}
+
+	[Fact]
+	public void ScrollingArtRunsAndComesBack()
+	{
+		Phone phone = Level(1);
+		GameObject ground = Named<LevelScrollWithTextureSwap>("ground").gameObject;
+		Texture first = ground.renderer.material.mainTexture;
+		Vector2 offset = Named<LevelScroll>("groundShadow").renderer.material.mainTextureOffset;
+		Transform piece = Named<BackgroundElementScroll>("groundPiece1").transform;
+		phone.Do("wait 0.35");
+		Assert.NotEqual(first, ground.renderer.material.mainTexture);
+		Assert.NotEqual(offset, Named<LevelScroll>("groundShadow").renderer.material.mainTextureOffset);
+		Assert.True(piece.position.z > 3);
+		phone.Do("wait 4.5");
+		Assert.True(piece.position.z < 0);
+		Assert.NotEqual(Vector2.zero, Named<SimpleScrolling>("clouds").renderer.material.mainTextureOffset);
+	}
 }
