@@ -12,7 +12,7 @@ public static partial class Scenes
 		public SpecialEffectPool deaths, armour;
 		public ProjectilePool shots;
 		public List<BaseProjectile> shotTemplates = new List<BaseProjectile>();
-		public List<SquidBabyEnemy> squids = new List<SquidBabyEnemy>();
+		public List<System.Action<EnemyManager>> wiring = new List<System.Action<EnemyManager>>();
 		public EnemyManager enemies;
 	}
 
@@ -128,7 +128,7 @@ public static partial class Scenes
 		level.enemies = level.enemyRoot.AddComponent<EnemyManager>();
 		level.manager.enemyManager = level.enemies;
 		foreach (BaseProjectile shot in level.shotTemplates) shot.enemyManager = level.enemies;
-		foreach (SquidBabyEnemy squid in level.squids) squid.enemyManager = level.enemies;
+		foreach (System.Action<EnemyManager> wire in level.wiring) wire(level.enemies);
 
 		GameObject ship = Sprite("PlayerShip", P(0, 6));
 		PlayerShip player = ship.AddComponent<PlayerShip>();
@@ -236,7 +236,7 @@ public static partial class Scenes
 				SquidBabyEnemy squid = EnemyPool<SquidBabyEnemy>(level, "squid", 3);
 				squid.projectilePool = level.shots;
 				squid.eggAnimation = Sprite("egg", P(0, -20), squid.transform).GetComponent<AnimationController>();
-				level.squids.Add(squid);
+				level.wiring.Add(manager => squid.enemyManager = manager);
 				Wave(level, squid, 3, 5, 2, P(0, -9));
 				TeleportingEnemy teleporter = EnemyPool<TeleportingEnemy>(level, "teleporter", 1);
 				teleporter.projectilePool = level.shots;

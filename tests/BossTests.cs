@@ -1,0 +1,221 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The boss levels played through the host.</summary>
+public class BossTests
+{
+	static T Find<T>() where T : Component { return (T)Object.FindObjectOfType(typeof(T)); }
+
+	static string started;
+
+	static Phone Level(int number)
+	{
+		Phone phone = new Phone();
+		started = phone.Start("press newGameButton", "press normalGameButton", "load ScrollingLevel " + number);
+		return phone;
+	}
+
+	static BaseEnemy[] Live()
+	{
+		LevelManager manager = Find<LevelManager>();
+		return manager == null ? new BaseEnemy[0] : manager.enemyManager.activeEnemies.Where(e => e.gameObject.active).ToArray();
+	}
+
+	/// <summary>Cuts every web that can be cut now, leaves first.</summary>
+	static void CutWebs()
+	{
+		foreach (Boss3Web web in Live().OfType<Boss3Web>())
+			if (web.gameObject.active && web.IsVulnerable()) web.Kill(BaseEnemy.VulnerabilityTypes.LIGHTNING);
+	}
+
+	/// <summary>Plays on with the game's own hits until the level is over: webs, vulnerable heads and bodies, swinging arms, squids.</summary>
+	static string Fight(Phone phone, float seconds)
+	{
+		string printed = "";
+		for (float t = 0; t < seconds && !printed.Contains("scene Results"); t += 0.25f)
+		{
+			printed += phone.Do("wait 0.25");
+			if (PlayerShip.playerShip) PlayerShip.playerShip.currentHits = PlayerShip.playerShip.maxHits;
+			CutWebs();
+			foreach (BaseEnemy e in Live())
+			{
+				Boss3Head head = e as Boss3Head;
+				Boss4Arm arm = e as Boss4Arm;
+				Boss4 boss = e as Boss4;
+				if (head != null && head.state == Boss3Head.State.Vulnerable && head.body != null) head.Kill(BaseEnemy.VulnerabilityTypes.BOMB, head.transform.position);
+				else if (arm != null && arm.state == Boss4Arm.State.Swinging) arm.Kill(BaseEnemy.VulnerabilityTypes.CANNON, arm.transform.position);
+				else if (boss != null && boss.IsBodyVulnerable()) boss.Kill(BaseEnemy.VulnerabilityTypes.CANNON, boss.transform.position);
+				else if (e is SquidBabyEnemy) { e.Kill(BaseEnemy.VulnerabilityTypes.CANNON); e.Kill(BaseEnemy.VulnerabilityTypes.CANNON); }
+			}
+		}
+		return printed + phone.Do();
+	}
+
+	[Fact]
+	public void BombBossBombsGrowThenExplodeOrTurnIntoEnemies()
+	{
+		Phone phone = Level(5);
+		Assert.Contains("scene ScrollingLevel 5\nsound bossMusic", started);
+		Assert.DoesNotContain("levelMusic", started);
+		phone.Do("wait 2");
+		Boss2Bomb bomb = Find<Boss2Bomb>();
+		Vector3 small = bomb.transform.localScale;
+		phone.Do("wait 0.5");
+		Assert.True(bomb.transform.localScale.x > small.x);
+		string played = "";
+		for (int i = 0; i < 60 && !(played.Contains("sound bossBomb") && played.Contains("bomb") && played.Contains("(Clone)") && Live().Any(e => !(e is Boss2Bomb))); i++)
+			played += phone.Do("wait 0.5", "look");
+		Assert.Contains(Live(), e => e.name == "bombling(Clone)" || e.name == "bombSkull(Clone)");
+		Assert.True(played.Contains("sound bossBomb"), played);
+		Assert.Contains("scene Results", Fight(phone, 40));
+	}
+
+	[Fact]
+	public void WeaponsOnAVulnerableHeadMoveBoss3ToItsNextPhase()
+	{
+		Phone phone = Level(12);
+		Boss3 boss = Find<Boss3>();
+		Boss3Head head = boss.heads[0];
+		Assert.Equal(1, boss.phase);
+		phone.Do("wait 2.5");
+		Assert.Equal(Boss3Head.State.Spreading, head.state);
+		for (int i = 0; i < 40 && head.state != Boss3Head.State.Vulnerable; i++)
+		{
+			CutWebs();
+			phone.Do("wait 0.1");
+		}
+		Assert.Equal(Boss3Head.State.Vulnerable, head.state);
+		string hit = phone.Do("swipe 150 100 330 100 0.2", "wait 0.5");
+		Assert.Contains("sound bossHit", hit);
+		Assert.Equal(2, boss.phase);
+		Assert.Contains("phase = 2", phone.Do("inspect Boss3"));
+	}
+
+	[Fact]
+	public void Boss3DiesAfterThreePhases()
+	{
+		Phone phone = Level(12);
+		string fight = Fight(phone, 120);
+		Assert.Contains("sound bossDeath", fight);
+		Assert.Contains("scene Results", fight);
+		Assert.Equal(300, ProgressTracker.progressTracker.GetLastEnemiesScore() / 100 * 100);
+	}
+
+	[Fact]
+	public void ABoss4ArmStrikeCostsTheShipAHit()
+	{
+		Phone phone = Level(19);
+		Boss4 boss = Find<Boss4>();
+		Assert.Equal(Boss4.State.Flyby, boss.state);
+		for (int i = 0; i < 80 && boss.leftArm.state != Boss4Arm.State.Swinging; i++) phone.Do("wait 0.25");
+		Assert.Equal(Boss4.State.Tentacle, boss.state);
+		PlayerShip ship = PlayerShip.playerShip;
+		string struck = "";
+		for (int i = 0; i < 60 && boss.leftArm.currentClip != 3; i++)
+		{
+			foreach (SquidBabyEnemy squid in Live().OfType<SquidBabyEnemy>()) squid.Deactivate();
+			ship.currentHits = ship.maxHits;
+			struck = phone.Do("wait 0.25");
+		}
+		Assert.Equal(3, boss.leftArm.currentClip);
+		Assert.Contains("sound hit", struck);
+	}
+
+	[Fact]
+	public void Boss4LosesItsArmsAndArmourThenDiesAndCompletesTheGame()
+	{
+		Phone phone = Level(26);
+		Boss4 boss = Find<Boss4>();
+		string fight = Fight(phone, 30);
+		Assert.False(boss.leftArm.armored);
+		fight += Fight(phone, 200);
+		Assert.Contains("sound armorBreak", fight);
+		Assert.Contains("sound bossDeath", fight);
+		Assert.Contains("scene Results", fight);
+		Assert.True(ProgressTracker.progressTracker.IsGameComplete());
+		Assert.Contains("scene End", phone.Do("press nextButton"));
+	}
+
+	[Fact]
+	public void WebsDieOnlyFromTheLeavesOrAsBombsAndTakeTheirBranches()
+	{
+		Phone phone = Level(12);
+		Boss3Head head = Find<Boss3>().heads[0];
+		Boss3Web parent = null;
+		for (int i = 0; i < 40 && parent == null; i++)
+		{
+			phone.Do("wait 0.25");
+			parent = head.webs.FirstOrDefault(w => w.parent != null && (w.children[0] || w.children[1]));
+		}
+		Assert.NotNull(parent);
+		Boss3Web child = parent.children[0] ? parent.children[0] : parent.children[1];
+		Assert.False(parent.IsVulnerable());
+		parent.Kill(BaseEnemy.VulnerabilityTypes.CANNON);
+		Assert.True(parent.gameObject.active);
+		Assert.False(child.IsVulnerable() && child.children.Any(c => c && c.gameObject.active));
+		parent.Kill(BaseEnemy.VulnerabilityTypes.BOSSBOMB);
+		Assert.False(parent.gameObject.active);
+		Assert.False(child.gameObject.active);
+		Assert.DoesNotContain(parent, head.webs);
+		head.rootWeb.Kill(BaseEnemy.VulnerabilityTypes.BOSSBOMB);
+		Assert.True(head.rootWeb.gameObject.active);
+		head.rootWeb.BecomeBomb();
+		Assert.True(head.rootWeb.IsVulnerable());
+		head.rootWeb.Kill(BaseEnemy.VulnerabilityTypes.CANNON);
+		Assert.DoesNotContain(head.webs, w => w.gameObject.active);
+		phone.Do("wait 1.5");
+		Assert.Equal(Boss3Head.State.Vulnerable, head.state);
+	}
+
+	[Fact]
+	public void Boss3NeedsMoreHeadHitsEachPhase()
+	{
+		Phone phone = Level(12);
+		Boss3 boss = Find<Boss3>();
+		Assert.Equal(new[] { 1, 2, 3, 3 }, new[] { 1, 2, 3, 4 }.Select(boss.GetHitsForPhase));
+		boss.HeadDied(boss.heads[0]);
+		Assert.Equal(2, boss.phase);
+		boss.HeadDied(boss.heads[1]);
+		Assert.Equal(2, boss.phase);
+		boss.HeadDied(boss.heads[2]);
+		Assert.Equal(3, boss.phase);
+		Assert.Equal(Boss3Head.State.Extending, boss.heads[0].state);
+		boss.HeadDied(boss.heads[0]);
+		Assert.False(boss.heads[0].gameObject.active);
+		Assert.Equal(100, Find<LevelManager>().pointsAcquired);
+	}
+
+	static void Survive(Phone phone, float seconds)
+	{
+		for (float t = 0; t < seconds; t += 0.25f)
+		{
+			PlayerShip.playerShip.currentHits = PlayerShip.playerShip.maxHits;
+			foreach (SquidBabyEnemy squid in Live().OfType<SquidBabyEnemy>()) squid.Deactivate();
+			phone.Do("wait 0.25");
+		}
+		Assert.False(Find<LevelManager>().IsLevelOver());
+	}
+
+	[Fact]
+	public void Boss4ChoosesWhatFollowsAFlybyByItsArmsAndArmour()
+	{
+		Phone phone = Level(19);
+		Boss4 boss = Find<Boss4>();
+		Survive(phone, 5.5f);
+		Assert.Equal(Boss4.State.Tentacle, boss.nextState);
+		boss.leftArm.armored = false;
+		boss.StartFlyby();
+		Survive(phone, 5.6f);
+		Assert.Equal(Boss4.State.Shooting, boss.nextState);
+		boss.armored = false;
+		boss.rightArm.armored = false;
+		boss.StartFlyby();
+		Survive(phone, 5.6f);
+		Assert.Equal(Boss4.State.Tentacle, boss.nextState);
+		boss.rightArm.gameObject.active = false;
+		boss.StartFlyby();
+		Survive(phone, 5.6f);
+		Assert.Equal(Boss4.State.Shooting, boss.nextState);
+	}
+}
