@@ -24,15 +24,9 @@ public static partial class Scenes
 	}
 
 	/// <summary>A boss part of type T placed in the scene with its collision.</summary>
-	static T Part<T>(Level level, string name, Vector3 position, float worldRadius, Transform parent = null) where T : BaseEnemy
+	static T Part<T>(Level level, string name, Vector3 position, float worldRadius) where T : BaseEnemy
 	{
-		GameObject go = Sprite(name, position, parent);
-		BaseCollisionInfo collision = go.AddComponent<BaseCollisionInfo>();
-		collision.worldRadius = worldRadius;
-		T part = go.AddComponent<T>();
-		part.collision = collision;
-		part.levelManager = level.manager;
-		part.deathEffectPool = level.deaths;
+		T part = Enemy<T>(level, name, position, worldRadius);
 		part.moveSpeed = 0;
 		part.rotationRate = 0;
 		part.large = true;

@@ -76,17 +76,24 @@ public static partial class Scenes
 		return shots;
 	}
 
-	/// <summary>An enemy template of type T with its collision, in a pool under the enemy root.</summary>
-	static T EnemyPool<T>(Level level, string name, int size, float worldRadius = 0.5f) where T : BaseEnemy
+	/// <summary>An enemy of type T with its collision, wired to the level.</summary>
+	static T Enemy<T>(Level level, string name, Vector3 position, float worldRadius, Transform parent = null) where T : BaseEnemy
 	{
-		GameObject pool = Obj(name + "Pool", Vector3.zero, level.enemyRoot.transform);
-		GameObject enemy = Sprite(name, P(0, -20), pool.transform);
+		GameObject enemy = Sprite(name, position, parent);
 		BaseCollisionInfo collision = enemy.AddComponent<BaseCollisionInfo>();
 		collision.worldRadius = worldRadius;
 		T template = enemy.AddComponent<T>();
 		template.collision = collision;
 		template.levelManager = level.manager;
 		template.deathEffectPool = level.deaths;
+		return template;
+	}
+
+	/// <summary>An enemy template of type T in a pool under the enemy root.</summary>
+	static T EnemyPool<T>(Level level, string name, int size, float worldRadius = 0.5f) where T : BaseEnemy
+	{
+		GameObject pool = Obj(name + "Pool", Vector3.zero, level.enemyRoot.transform);
+		T template = Enemy<T>(level, name, P(0, -20), worldRadius, pool.transform);
 		template.armorEffectPool = level.armour;
 		template.moveSpeed = 3;
 		template.turningRate = 0.15f;
