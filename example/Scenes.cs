@@ -11,7 +11,7 @@ public static partial class Scenes
 	{
 		List<string> names = new List<string> { "Menu", "Intro", "Trophies", "AreaSelect", "Shop", "Results", "End" };
 		for (int n = 0; n <= ProgressTracker.LAST_LEVEL; n++)
-			if (n % 7 < 6) names.Add("ScrollingLevel " + n);
+			names.Add("ScrollingLevel " + n);
 		return names;
 	}
 
@@ -29,7 +29,8 @@ public static partial class Scenes
 			case "End": Add<EndController>("End"); break;
 			default:
 				int number = int.Parse(name.Substring("ScrollingLevel ".Length));
-				if (number % 7 == 5) BossLevel(number);
+				if (number % 7 == 6) BackViewLevel(number);
+				else if (number % 7 == 5) BossLevel(number);
 				else NormalLevel(number);
 				break;
 		}

@@ -1,0 +1,74 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The back-view level played through the host.</summary>
+public class BackViewTests
+{
+	static T Find<T>() where T : Component { return (T)Object.FindObjectOfType(typeof(T)); }
+
+	static Phone Level(int number)
+	{
+		Phone phone = new Phone();
+		phone.Start("press newGameButton", "press normalGameButton", "load ScrollingLevel " + number);
+		return phone;
+	}
+
+	[Fact]
+	public void SteeringThroughTheSafeZonesCollectsTrophiesAndReachesResults()
+	{
+		Phone phone = Level(6);
+		BackViewLevel level = Find<BackViewLevel>();
+		Assert.Contains("label helperPanel", phone.Gui());
+		Assert.True(level.paused);
+		Assert.Contains("sound swish", phone.Do("tap 240 400"));
+		Assert.False(level.paused);
+		phone.Do("hold 240 400 0.9", "wait 9.3");
+		Assert.Equal(2, level.pointsAcquired);
+		Vector3 ship = Find<PlayerBack>().transform.position;
+		Assert.Equal(0, ship.x, 1);
+		Assert.Equal(0, ship.z, 1);
+		Assert.Contains("sound trophy", phone.Do("hold 115 550 1", "wait 0.5"));
+		phone.Do("hold 240 400 1", "wait 2");
+		Assert.Equal(4, level.pointsAcquired);
+		Assert.Contains("sound death", phone.Do("hold 240 550 1"));
+		Assert.NotEqual(0, Camera.main.transform.position.x);
+		phone.Do("wait 20");
+		PlayerBack player = Find<PlayerBack>();
+		Assert.False(player.controllable);
+		Assert.True(player.transform.localScale.x < 1);
+		Assert.True(Find<BackViewObstacleManager>().mask.renderer.material.color.a > 0);
+		Assert.Contains("scene Results", phone.Do("wait 2"));
+		Assert.Equal("backViewResults", Find<ResultsScreen>().panel.normal.background.name);
+		Assert.True(ProgressTracker.progressTracker.IsTrophyPieceAcquired(20));
+		Assert.Equal(5, ProgressTracker.progressTracker.GetLastTrophyScore());
+		Assert.Equal(10, ProgressTracker.progressTracker.trophyPieceValue);
+	}
+
+	[Fact]
+	public void ObstaclesBrightenAsTheyRiseAndFadeOnceTheyPass()
+	{
+		Phone phone = Level(13);
+		phone.Do("tap 240 400", "wait 6");
+		BackViewObstacle first = Find<BackViewObstacleManager>().obstacles[0];
+		Color rising = first.renderer.material.color;
+		Assert.InRange(rising.r, 0.3f, 0.9f);
+		Assert.Equal(1, rising.a);
+		phone.Do("wait 4.5");
+		Color passed = first.renderer.material.color;
+		Assert.Equal(1, passed.r);
+		Assert.InRange(passed.a, 0.01f, 0.99f);
+		Assert.Equal(23, Find<BackViewObstacleManager>().trophies[0].trophyPieceNumber);
+	}
+
+	[Fact]
+	public void APointOnTheEdgeOfASafeCircleIsOutside()
+	{
+		Phone phone = Level(20);
+		BackViewObstacle obstacle = Find<BackViewObstacleManager>().obstacles[1];
+		Assert.True(obstacle.IsPointInCollision(new Vector2(1.49f, 0)));
+		Assert.False(obstacle.IsPointInCollision(new Vector2(1.5f, 0)));
+		Assert.True(obstacle.IsPointInCollision(new Vector2(-2.5f, 2)));
+		Assert.False(obstacle.IsPointInCollision(new Vector2(2.5f, 3)));
+	}
+}
