@@ -8,12 +8,17 @@ public static partial class Scenes
 	class Level
 	{
 		public LevelManager manager;
+		public System.Action addManager;
 		public GameObject enemyRoot;
 		public SpecialEffectPool deaths, armour;
 		public ProjectilePool shots;
 		public List<BaseProjectile> shotTemplates = new List<BaseProjectile>();
 		public List<System.Action<EnemyManager>> wiring = new List<System.Action<EnemyManager>>();
 		public EnemyManager enemies;
+		public PlayerShip player;
+		public CannonBall cannon;
+		public Bomb bomb;
+		public Lightning lightning;
 	}
 
 	static Vector3 P(float x, float z) { return new Vector3(x, 0, z); }
@@ -25,8 +30,11 @@ public static partial class Scenes
 		return go;
 	}
 
-	/// <summary>Bounds, input, the level manager, effect and shot pools, and the enemy root (its manager comes after the pools).</summary>
-	static Level LevelStart<T>(int number, float duration, bool allEnemiesMustDie) where T : LevelManager
+	/// <summary>
+	/// Bounds, input, the level manager, effect and shot pools, and the enemy root (its manager comes after the pools).
+	/// With managerLast the level manager is added after the ship and weapons, so they start before it.
+	/// </summary>
+	static Level LevelStart<T>(int number, float duration, bool allEnemiesMustDie, bool managerLast = false) where T : LevelManager
 	{
 		ScreenBounds bounds = Add<ScreenBounds>("ScreenBounds");
 		bounds.inGameMarker1 = Obj("marker1", P(4.8f, -8), bounds.transform).transform;
@@ -34,11 +42,17 @@ public static partial class Scenes
 		Add<TouchHandler>("TouchHandler");
 		Add<ClickTracker>("ClickTracker");
 		Level level = new Level();
-		level.manager = Add<T>("LevelManager");
-		level.manager.levelNumber = number;
-		level.manager.levelDuration = duration;
-		level.manager.allEnemiesMustDie = allEnemiesMustDie;
-		level.manager.failPopup = Obj("failPopup", P(0, -2), null, true);
+		GameObject managerObject = new GameObject("LevelManager");
+		GameObject failPopup = Obj("failPopup", P(0, -2), null, true);
+		level.addManager = () =>
+		{
+			level.manager = managerObject.AddComponent<T>();
+			level.manager.levelNumber = number;
+			level.manager.levelDuration = duration;
+			level.manager.allEnemiesMustDie = allEnemiesMustDie;
+			level.manager.failPopup = failPopup;
+		};
+		if (!managerLast) level.addManager();
 		level.deaths = EffectPool("deathEffects");
 		level.armour = EffectPool("armourEffects");
 		GameObject shotRoot = new GameObject("Projectiles");
@@ -133,12 +147,11 @@ public static partial class Scenes
 	static void LevelEnd(Level level)
 	{
 		level.enemies = level.enemyRoot.AddComponent<EnemyManager>();
-		level.manager.enemyManager = level.enemies;
 		foreach (BaseProjectile shot in level.shotTemplates) shot.enemyManager = level.enemies;
 		foreach (System.Action<EnemyManager> wire in level.wiring) wire(level.enemies);
 
 		GameObject ship = Sprite("PlayerShip", P(0, 6));
-		PlayerShip player = ship.AddComponent<PlayerShip>();
+		PlayerShip player = level.player = ship.AddComponent<PlayerShip>();
 		player.levelManager = level.manager;
 		player.enteringPosition = Obj("entering", P(0, 9)).transform;
 		player.endingPosition = Obj("ending", P(0, 6)).transform;
@@ -159,10 +172,11 @@ public static partial class Scenes
 		player.lifeMarkers = new Transform[4];
 		for (int i = 0; i < 4; i++) player.lifeMarkers[i] = Obj("life" + i, P(-4.5f, 7.5f - 0.5f * i), player.livesPanel, true).transform;
 
-		Sprite("CannonBall", P(0, -20)).AddComponent<CannonBall>().hitRadius = 0.5f;
-		Bomb bomb = Sprite("Bomb", P(0, -20)).AddComponent<Bomb>();
-		bomb.fuseDuration = 1.5f;
-		Lightning lightning = Add<Lightning>("Lightning");
+		level.cannon = Sprite("CannonBall", P(0, -20)).AddComponent<CannonBall>();
+		level.cannon.hitRadius = 0.5f;
+		level.bomb = Sprite("Bomb", P(0, -20)).AddComponent<Bomb>();
+		level.bomb.fuseDuration = 1.5f;
+		Lightning lightning = level.lightning = Add<Lightning>("Lightning");
 		lightning.lightningEffect = Sprite("lightningEffect", Vector3.zero);
 		lightning.lightningEffect.active = false;
 		for (int i = 0; i < lightning.bolt.Length; i++)
@@ -171,6 +185,8 @@ public static partial class Scenes
 			lightning.bolt[i] = bolt.AddComponent<LightningBoltDisplay>();
 			bolt.active = false;
 		}
+		if (level.manager == null) level.addManager();
+		level.manager.enemyManager = level.enemies;
 	}
 
 	/// <summary>The scrolling ground, two drifting pieces on it and a layer of clouds.</summary>

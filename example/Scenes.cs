@@ -9,7 +9,7 @@ public static partial class Scenes
 {
 	public static List<string> Names()
 	{
-		List<string> names = new List<string> { "Menu", "Intro", "Trophies", "AreaSelect", "Shop", "Results", "End" };
+		List<string> names = new List<string> { "Menu", "Intro", "Tutorial", "Trophies", "AreaSelect", "Shop", "Results", "End" };
 		for (int n = 0; n <= ProgressTracker.LAST_LEVEL; n++)
 			names.Add("ScrollingLevel " + n);
 		return names;
@@ -27,6 +27,7 @@ public static partial class Scenes
 			case "AreaSelect": AreaSelect(); break;
 			case "Trophies": Trophies(); break;
 			case "End": Add<EndController>("End"); break;
+			case "Tutorial": Tutorial(); break;
 			default:
 				int number = int.Parse(name.Substring("ScrollingLevel ".Length));
 				if (number % 7 == 6) BackViewLevel(number);

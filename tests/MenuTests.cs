@@ -52,6 +52,8 @@ public class MenuTests
 		phone.Start();
 		Assert.Contains("scene Trophies", phone.Do("press trophiesButton"));
 		phone.Start();
+		Assert.Contains("scene Tutorial", phone.Do("press tutorialButton"));
+		phone.Start();
 		Assert.Contains("scene Shop", phone.Do("press continueButton", "press shopButton"));
 		phone.Start();
 		Assert.Contains("scene AreaSelect", phone.Do("press continueButton", "press levelSelectButton"));
