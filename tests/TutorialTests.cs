@@ -31,6 +31,9 @@ public class TutorialTests
 		TutorialLevelManager tutorial = Tutorial;
 		Assert.Contains("sound beep", phone.Do("press infoPanel"));
 		Assert.True(tutorial.hpPanelHighlight.gameObject.active);
+		float alpha = tutorial.hpPanelHighlight.renderer.material.color.a;
+		phone.Do("wait 0.1");
+		Assert.NotEqual(alpha, tutorial.hpPanelHighlight.renderer.material.color.a);
 		phone.Do("press infoPanel");
 		Assert.False(tutorial.hpPanelHighlight.gameObject.active);
 		Assert.True(tutorial.livesPanelHighlight.gameObject.active);
