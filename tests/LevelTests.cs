@@ -137,8 +137,10 @@ public class LevelTests
 	public void PauseStopsTimeUntilResumed()
 	{
 		Phone phone = Level(0);
+		Color light = RenderSettings.ambientLight;
 		phone.Do("wait 2", "key Escape");
 		Assert.True(Manager.paused);
+		Assert.Equal(light.r * 0.5f, RenderSettings.ambientLight.r, 3);
 		Assert.Equal(0, Time.timeScale);
 		Vector3 enemy = Find<BaseEnemy>().transform.position;
 		phone.Do("wait 1");
@@ -146,6 +148,7 @@ public class LevelTests
 		Assert.Contains("button resumeButton", phone.Gui());
 		phone.Do("press resumeButton");
 		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(light, RenderSettings.ambientLight);
 		phone.Do("press pauseButton");
 		Assert.True(Manager.paused);
 		phone.Do("press resumeButton", "suspend", "resume");
