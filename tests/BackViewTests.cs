@@ -21,9 +21,11 @@ public class BackViewTests
 		BackViewLevel level = Find<BackViewLevel>();
 		Assert.Contains("label helperPanel", phone.Gui());
 		Assert.True(level.paused);
-		Assert.Contains("sound swish", phone.Do("tap 240 400"));
+		string tapped = phone.Do("tap 240 400");
+		Assert.Contains("sound swish", tapped);
+		Assert.Contains("sound running", tapped);
 		Assert.False(level.paused);
-		phone.Do("hold 240 400 0.9", "wait 9.3");
+		Assert.Contains("sound drone", phone.Do("hold 240 400 0.9", "wait 9.3"));
 		Assert.Equal(2, level.pointsAcquired);
 		Vector3 ship = Find<PlayerBack>().transform.position;
 		Assert.Equal(0, ship.x, 1);
@@ -37,6 +39,7 @@ public class BackViewTests
 		PlayerBack player = Find<PlayerBack>();
 		Assert.False(player.controllable);
 		Assert.True(player.transform.localScale.x < 1);
+		Assert.Equal(Vector3.zero, new Vector3(player.transform.position.x, 0, player.transform.position.z));
 		Assert.True(Find<BackViewObstacleManager>().mask.renderer.material.color.a > 0);
 		Assert.Contains("scene Results", phone.Do("wait 2"));
 		Assert.Equal("backViewResults", Find<ResultsScreen>().panel.normal.background.name);
