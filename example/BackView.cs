@@ -22,11 +22,7 @@ public static partial class Scenes
 
 	static void BackViewLevel(int number)
 	{
-		ScreenBounds bounds = Add<ScreenBounds>("ScreenBounds");
-		bounds.inGameMarker1 = Obj("marker1", P(4.8f, -8), bounds.transform).transform;
-		bounds.inGameMarker2 = Obj("marker2", P(-4.8f, 8), bounds.transform).transform;
-		Add<TouchHandler>("TouchHandler");
-		Add<ClickTracker>("ClickTracker");
+		BoundsAndInput();
 		BackViewLevel level = Add<BackViewLevel>("BackViewLevel");
 		level.levelNumber = number;
 		level.levelDuration = 34;

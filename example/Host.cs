@@ -95,9 +95,9 @@ public static class Host
 		return string.Join(" ", parts);
 	}
 
-	static void Frame(Touch[] touches, params KeyCode[] keys)
+	static void Frame(Touch[] touches)
 	{
-		Frame(touches, keys, null);
+		Frame(touches, null, null);
 	}
 
 	static void Frame(Touch[] touches, KeyCode[] down, KeyCode[] up)
@@ -109,7 +109,8 @@ public static class Host
 
 	static void Wait(float seconds)
 	{
-		for (int i = 0; i < Frames(seconds); i++) Frame(null);
+		int frames = Frames(seconds);
+		for (int i = 0; i < frames; i++) Frame(null);
 	}
 
 	static int Frames(float seconds) { return Math.Max(1, (int)Math.Round(seconds / Engine.frameStep)); }

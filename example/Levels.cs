@@ -30,17 +30,23 @@ public static partial class Scenes
 		return go;
 	}
 
-	/// <summary>
-	/// Bounds, input, the level manager, effect and shot pools, and the enemy root (its manager comes after the pools).
-	/// With managerLast the level manager is added after the ship and weapons, so they start before it.
-	/// </summary>
-	static Level LevelStart<T>(int number, float duration, bool allEnemiesMustDie, bool managerLast = false) where T : LevelManager
+	/// <summary>ScreenBounds with markers at the screen's corners, then the touch input every level reads.</summary>
+	static void BoundsAndInput()
 	{
 		ScreenBounds bounds = Add<ScreenBounds>("ScreenBounds");
 		bounds.inGameMarker1 = Obj("marker1", P(4.8f, -8), bounds.transform).transform;
 		bounds.inGameMarker2 = Obj("marker2", P(-4.8f, 8), bounds.transform).transform;
 		Add<TouchHandler>("TouchHandler");
 		Add<ClickTracker>("ClickTracker");
+	}
+
+	/// <summary>
+	/// Bounds, input, the level manager, effect and shot pools, and the enemy root (its manager comes after the pools).
+	/// With managerLast the level manager is added after the ship and weapons, so they start before it.
+	/// </summary>
+	static Level LevelStart<T>(int number, float duration, bool allEnemiesMustDie, bool managerLast = false) where T : LevelManager
+	{
+		BoundsAndInput();
 		Level level = new Level();
 		GameObject managerObject = new GameObject("LevelManager");
 		GameObject failPopup = Obj("failPopup", P(0, -2), null, true);

@@ -1,16 +1,15 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static World;
 
 /// <summary>The back-view level played through the host.</summary>
 public class BackViewTests
 {
-	static T Find<T>() where T : Component { return (T)Object.FindObjectOfType(typeof(T)); }
-
 	static Phone Level(int number)
 	{
 		Phone phone = new Phone();
-		phone.Start("press newGameButton", "press normalGameButton", "load ScrollingLevel " + number);
+		phone.StartLevel(number);
 		return phone;
 	}
 

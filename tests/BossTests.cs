@@ -1,18 +1,17 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static World;
 
 /// <summary>The boss levels played through the host.</summary>
 public class BossTests
 {
-	static T Find<T>() where T : Component { return (T)Object.FindObjectOfType(typeof(T)); }
-
 	static string started;
 
 	static Phone Level(int number)
 	{
 		Phone phone = new Phone();
-		started = phone.Start("press newGameButton", "press normalGameButton", "load ScrollingLevel " + number);
+		started = phone.StartLevel(number);
 		return phone;
 	}
 

@@ -1,12 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static World;
 
 /// <summary>The normal levels played through the host: the ship, the weapons, the enemies, hits and pause.</summary>
 public class LevelTests
 {
-	static T Find<T>() where T : Component { return (T)Object.FindObjectOfType(typeof(T)); }
-
 	static LevelManager Manager { get { return Find<LevelManager>(); } }
 
 	/// <summary>A new game, then the level opened directly.</summary>

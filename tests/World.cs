@@ -29,6 +29,12 @@ static class World
 		Xunit.Assert.True((expected - actual).magnitude < 0.01f, "expected " + expected + ", got " + actual);
 	}
 
+	/// <summary>The first component of that type on an active object.</summary>
+	public static T Find<T>() where T : Component
+	{
+		return (T)Object.FindObjectOfType(typeof(T));
+	}
+
 	public static T Add<T>(string name) where T : Component
 	{
 		return new GameObject(name).AddComponent<T>();
@@ -52,6 +58,12 @@ class Phone
 		Host.Start(line => printed.AppendLine(line), progressFile);
 		Do(commands);
 		return printed.ToString();
+	}
+
+	/// <summary>A new game, then the level opened directly; returns what was printed.</summary>
+	public string StartLevel(int number)
+	{
+		return Start("press newGameButton", "press normalGameButton", "load ScrollingLevel " + number);
 	}
 
 	/// <summary>Runs more commands; returns what was printed since the last call.</summary>

@@ -201,16 +201,12 @@ namespace UnityEngine
 			map[source] = go;
 			map[source.transform] = go.transform;
 			copies.Add(go);
-			if (parent != null) go.transform.parent = parent;
-			go.transform.localPosition = source.transform.localPosition;
-			go.transform.localRotation = source.transform.localRotation;
-			go.transform.localScale = source.transform.localScale;
-			if (parent == null)
-			{
-				go.transform.position = source.transform.position;
-				go.transform.rotation = source.transform.rotation;
-				go.transform.localScale = source.transform.lossyScale;
-			}
+			go.transform.parent = parent;
+			// The copy's root stands where the original stands in the world; children keep their local place.
+			bool root = parent == null;
+			go.transform.localPosition = root ? source.transform.position : source.transform.localPosition;
+			go.transform.localRotation = root ? source.transform.rotation : source.transform.localRotation;
+			go.transform.localScale = root ? source.transform.lossyScale : source.transform.localScale;
 			foreach (Component c in source.components)
 			{
 				if (c is Transform) continue;

@@ -1,9 +1,7 @@
 // Stand-in for the Unity engine: objects, game objects, components and behaviours, with Unity 3's
 // per-object active state, delayed Destroy and Instantiate's copy.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -30,24 +28,24 @@ namespace UnityEngine
 			go.transform.root.gameObject.keep = true;
 		}
 
-		public static Object FindObjectOfType(Type type)
+		/// <summary>The components on active objects, in creation order.</summary>
+		static IEnumerable<Component> ActiveComponents()
 		{
 			foreach (GameObject go in Engine.objects)
-			{
-				if (!go || !go.active) continue;
-				foreach (Component c in go.components)
-					if (c && type.IsInstanceOfType(c)) return c;
-			}
+				if (go && go.active)
+					foreach (Component c in go.components) if (c) yield return c;
+		}
+
+		public static Object FindObjectOfType(Type type)
+		{
+			foreach (Component c in ActiveComponents()) if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
 
-		/// <summary>The components of that type on active objects, in creation order.</summary>
 		public static T[] FindObjectsOfType<T>() where T : Component
 		{
 			List<T> found = new List<T>();
-			foreach (GameObject go in Engine.objects)
-				if (go && go.active)
-					foreach (Component c in go.components) if (c && c is T) found.Add((T)c);
+			foreach (Component c in ActiveComponents()) if (c is T) found.Add((T)c);
 			return found.ToArray();
 		}
 
