@@ -46,7 +46,8 @@ public static partial class Scenes
 		Vector3[] trophySpots = { P(2.5f, 3), P(-2.5f, -3), P(0, 0) };
 		for (int i = 0; i < 3; i++)
 		{
-			manager.trophies[i] = Obstacle("trophy" + i, -69 - 54 * i, 1, trophySpots[i]);
+			manager.trophies[i] = Obstacle("trophy" + i, -69 - 54 * i, 1, P(0, 0));
+			manager.trophies[i].transform.position += trophySpots[i];
 			manager.trophies[i].trophyPieceNumber = 20 + (number / 7) * 3 + i;
 		}
 		manager.trophyPickupPool = EffectPool("trophyPickups");

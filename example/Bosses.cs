@@ -122,7 +122,6 @@ public static partial class Scenes
 		boss.leftPosition = Obj("boss4Left", P(7, -5)).transform;
 		boss.rightPosition = Obj("boss4Right", P(-7, -5)).transform;
 		SquidBabyEnemy squid = EnemyPool<SquidBabyEnemy>(level, "bossSquid", 6);
-		squid.projectilePool = level.shots;
 		squid.eggAnimation = Sprite("egg", P(0, -20), squid.transform).GetComponent<AnimationController>();
 		level.wiring.Add(manager => squid.enemyManager = manager);
 		boss.squidPool = squid.transform.parent.GetComponent<EnemyPool>();
@@ -132,7 +131,6 @@ public static partial class Scenes
 		boss.leftSpawner = Head(level, "leftSpawner", P(2, -4), null);
 		boss.rightSpawner = Head(level, "rightSpawner", P(-2, -4), null);
 		boss.leftSpawner.gameObject.active = boss.rightSpawner.gameObject.active = false;
-		level.wiring.Add(manager => { boss.leftArm.ps = boss.rightArm.ps = PlayerShip.playerShip; });
 		Predefined(level, "boss4Parts", boss, boss.leftArm, boss.rightArm, boss.leftSpawner, boss.rightSpawner);
 	}
 }

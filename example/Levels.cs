@@ -171,12 +171,12 @@ public static partial class Scenes
 		shield.end1 = Sprite("shieldEnd1", P(0, -20)).transform;
 		shield.end2 = Sprite("shieldEnd2", P(0, -20)).transform;
 		player.shield = shield;
-		player.hpPanel = Obj("hpPanel", P(0, 7), null, true).transform;
-		player.livesPanel = Obj("livesPanel", P(0, 7), null, true).transform;
+		player.hpPanel = Obj("hpPanel", P(0, 8), null, true).transform;
+		player.livesPanel = Obj("livesPanel", P(0, 8), null, true).transform;
 		player.hpMarkers = new Transform[5];
-		for (int i = 0; i < 5; i++) player.hpMarkers[i] = Obj("hp" + i, P(4.5f, 7.5f - 0.5f * i), player.hpPanel, true).transform;
+		for (int i = 0; i < 5; i++) player.hpMarkers[i] = Obj("hp" + i, P(0, 8.5f + i), player.hpPanel, true).transform;
 		player.lifeMarkers = new Transform[4];
-		for (int i = 0; i < 4; i++) player.lifeMarkers[i] = Obj("life" + i, P(-4.5f, 7.5f - 0.5f * i), player.livesPanel, true).transform;
+		for (int i = 0; i < 4; i++) player.lifeMarkers[i] = Obj("life" + i, P(0, 8.5f + i), player.livesPanel, true).transform;
 
 		level.cannon = Sprite("CannonBall", P(0, -20)).AddComponent<CannonBall>();
 		level.cannon.hitRadius = 0.5f;
@@ -215,7 +215,7 @@ public static partial class Scenes
 		{
 			BackgroundElementScroll piece = Obj("groundPiece" + i, P(2 - 4 * i, -3 + 6 * i), null, true).AddComponent<BackgroundElementScroll>();
 			piece.mainLevel = scroll;
-			piece.screenBounds = ScreenBounds.screenBounds ?? (ScreenBounds)Object.FindObjectOfType(typeof(ScreenBounds));
+			piece.screenBounds = (ScreenBounds)Object.FindObjectOfType(typeof(ScreenBounds));
 			piece.angleRangeMax = 360;
 		}
 		Obj("clouds", P(0, 0), null, true).AddComponent<SimpleScrolling>().scrollSpeed = new Vector2(0.02f, 0.05f);
@@ -263,7 +263,6 @@ public static partial class Scenes
 				break;
 			case 3:
 				SquidBabyEnemy squid = EnemyPool<SquidBabyEnemy>(level, "squid", 3);
-				squid.projectilePool = level.shots;
 				squid.eggAnimation = Sprite("egg", P(0, -20), squid.transform).GetComponent<AnimationController>();
 				level.wiring.Add(manager => squid.enemyManager = manager);
 				Wave(level, squid, 3, 5, 2, P(0, -9));

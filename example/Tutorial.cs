@@ -30,7 +30,7 @@ public static partial class Scenes
 		tutorial.lightningController = level.lightning;
 		tutorial.shieldController = level.player.shield;
 		tutorial.tips = Textures("tip", 10);
-		tutorial.hpPanelHighlight = Obj("hpHighlight", P(4.5f, 6.5f), null, true).AddComponent<FlashingCycle>();
-		tutorial.livesPanelHighlight = Obj("livesHighlight", P(-4.5f, 6.5f), null, true).AddComponent<FlashingCycle>();
+		tutorial.hpPanelHighlight = Obj("hpHighlight", P(0, 8), level.player.hpPanel, true).AddComponent<FlashingCycle>();
+		tutorial.livesPanelHighlight = Obj("livesHighlight", P(0, 8), level.player.livesPanel, true).AddComponent<FlashingCycle>();
 	}
 }

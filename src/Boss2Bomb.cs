@@ -23,6 +23,7 @@ public class Boss2Bomb : BaseEnemy {
 	public float enemyHitRadiusMultiplier = 1.75f; // the big boom
 	
 	private float swayT;
+	private Transform pool; // the parent it grew under, rejoined in Reset
 	
 	private void Start () {
 		// Converts the world blast radius to pixels by projecting a point that far right of the
@@ -49,7 +50,8 @@ public class Boss2Bomb : BaseEnemy {
 						moveSpeed = 1;
 						armed = true;
 						// Detached from the boss so it moves in world space and its scale no
-						// longer depends on the parent.
+						// longer depends on the parent, until Reset puts it back under its pool.
+						pool = transform.parent;
 						transform.parent = null;
 						collision.collidable = true;
 					}
@@ -144,6 +146,9 @@ public class Boss2Bomb : BaseEnemy {
 	
 	public override void Reset(){
 		base.Reset();
+		if (pool) {
+			transform.parent = pool;
+		}
 		armed = false;
 		dying = false;
 		moveSpeed = 0;

@@ -71,6 +71,27 @@ public class BossTests
 	}
 
 	[Fact]
+	public void ABombShotAfterItArmedGrowsAgainWhenTheWaveTakesItBack()
+	{
+		Phone phone = Level(5);
+		Boss2Bomb bomb = null;
+		for (int i = 0; i < 80 && bomb == null; i++)
+		{
+			phone.Do("wait 0.25");
+			bomb = Live().OfType<Boss2Bomb>().FirstOrDefault(b => b.armed && !b.dying && b.screenPosition.y < 650);
+		}
+		string played = phone.Do("tap 240 " + (960 - (int)bomb.screenPosition.y));
+		for (int i = 0; i < 12 && bomb.gameObject.active; i++) played += phone.Do("wait 0.25");
+		Assert.Contains("sound enemyDeath", played);
+		// What the wave does with the enemy its pool hands it.
+		bomb.transform.position = new Vector3(0, 0, -6.5f);
+		bomb.Reset();
+		played += phone.Do("wait 0.5");
+		Assert.DoesNotContain("exception", played);
+		Assert.True(bomb.transform.localScale.x > 0.1f);
+	}
+
+	[Fact]
 	public void WeaponsOnAVulnerableHeadMoveBoss3ToItsNextPhase()
 	{
 		Phone phone = Level(12);

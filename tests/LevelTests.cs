@@ -108,15 +108,23 @@ public class LevelTests
 		Assert.Contains("deathEffectsEffect(Clone)", phone.Do("look"));
 	}
 
+	/// <summary>The markers with that name that `look` shows on the screen.</summary>
+	static string[] Markers(Phone phone, string name)
+	{
+		return phone.Do("look").Split('\n').Where(l => l.StartsWith(name) && char.IsDigit(l[name.Length]) && int.Parse(l.Split(' ')[2]) < 800).ToArray();
+	}
+
 	[Fact]
 	public void HitsCostMarkersThenLivesThenTheLevel()
 	{
 		Phone phone = Level(2);
 		PlayerShip ship = PlayerShip.playerShip;
 		phone.Do("wait 3");
+		Assert.Equal(new[] { "hp0 455 725", "hp1 455 775" }, Markers(phone, "hp"));
+		Assert.Equal(new[] { "life0 25 725" }, Markers(phone, "life"));
 		ship.TakeHit();
-		Assert.False(ship.hpMarkers[0].gameObject.active);
 		Assert.Contains("sound hit", phone.Do("wait 0.1"));
+		Assert.Equal(new[] { "hp1 455 775" }, Markers(phone, "hp"));
 		ship.TakeHit();
 		Assert.Contains("sound death", phone.Do("wait 5"));
 		Assert.Equal(0, ship.currentLives);
