@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
-using System.Text;
 using UnityEngine;
 
 /// <summary>
@@ -14,14 +12,6 @@ public static class Host
 {
 	const float TapSeconds = 1f / 30f;
 	static Action<string> print;
-
-	/// <summary>Runs the commands as one start of the program and returns what it printed.</summary>
-	public static string Run(string commands, string progressFile)
-	{
-		StringBuilder text = new StringBuilder();
-		Run(new StringReader(commands), line => text.AppendLine(line), progressFile);
-		return text.ToString();
-	}
 
 	public static void Run(TextReader input, Action<string> output, string progressFile)
 	{

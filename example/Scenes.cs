@@ -68,7 +68,6 @@ public static partial class Scenes
 	static void MainCamera()
 	{
 		Camera camera = Add<Camera>("Main Camera");
-		camera.orthographic = true;
 		camera.orthographicSize = 8;
 		camera.transform.position = new Vector3(0, 20, 0);
 		camera.transform.rotation = Quaternion.Euler(90, 180, 0);

@@ -50,7 +50,7 @@ public class SplineController : MonoBehaviour
 	}
 
 	/// <summary>The curve at t from 0 (first point) to 1 (last point), each segment an equal share.</summary>
-	public Vector3 GetPoint(float t)
+	private Vector3 GetPoint(float t)
 	{
 		if (points.Count == 1)
 			return points[0];

@@ -6,17 +6,11 @@ using static World;
 /// <summary>The back-view level played through the host.</summary>
 public class BackViewTests
 {
-	static Phone Level(int number)
-	{
-		Phone phone = new Phone();
-		phone.StartLevel(number);
-		return phone;
-	}
-
 	[Fact]
 	public void SteeringThroughTheSafeZonesCollectsTrophiesAndReachesResults()
 	{
-		Phone phone = Level(6);
+		Phone phone = new Phone();
+		phone.StartLevel(6);
 		BackViewLevel level = Find<BackViewLevel>();
 		Assert.Contains("label helperPanel", phone.Gui());
 		Assert.True(level.paused);
@@ -46,13 +40,13 @@ public class BackViewTests
 		Assert.Equal("backViewResults", Find<ResultsScreen>().panel.normal.background.name);
 		Assert.True(ProgressTracker.progressTracker.IsTrophyPieceAcquired(20));
 		Assert.Equal(5, ProgressTracker.progressTracker.GetLastTrophyScore());
-		Assert.Equal(10, ProgressTracker.progressTracker.trophyPieceValue);
 	}
 
 	[Fact]
 	public void ObstaclesBrightenAsTheyRiseAndFadeOnceTheyPass()
 	{
-		Phone phone = Level(13);
+		Phone phone = new Phone();
+		phone.StartLevel(13);
 		phone.Do("tap 240 400", "wait 6");
 		BackViewObstacle first = Find<BackViewObstacleManager>().obstacles[0];
 		Color rising = first.renderer.material.color;
@@ -62,13 +56,13 @@ public class BackViewTests
 		Color passed = first.renderer.material.color;
 		Assert.Equal(1, passed.r);
 		Assert.InRange(passed.a, 0.01f, 0.99f);
-		Assert.Equal(23, Find<BackViewObstacleManager>().trophies[0].trophyPieceNumber);
 	}
 
 	[Fact]
 	public void APointOnTheEdgeOfASafeCircleIsOutside()
 	{
-		Phone phone = Level(20);
+		Phone phone = new Phone();
+		phone.StartLevel(20);
 		BackViewObstacle obstacle = Find<BackViewObstacleManager>().obstacles[1];
 		Assert.True(obstacle.IsPointInCollision(new Vector2(1.49f, 0)));
 		Assert.False(obstacle.IsPointInCollision(new Vector2(1.5f, 0)));

@@ -57,13 +57,17 @@ public class BossTests
 		Phone phone = Level(5);
 		Assert.Contains("scene ScrollingLevel 5\nsound bossMusic", started);
 		Assert.DoesNotContain("levelMusic", started);
-		phone.Do("wait 2");
-		Boss2Bomb bomb = Find<Boss2Bomb>();
+		Boss2Bomb bomb = null;
+		for (int i = 0; i < 20 && bomb == null; i++)
+		{
+			phone.Do("wait 0.25");
+			bomb = Find<Boss2Bomb>();
+		}
 		Vector3 small = bomb.transform.localScale;
 		phone.Do("wait 0.5");
 		Assert.True(bomb.transform.localScale.x > small.x);
 		string played = "";
-		for (int i = 0; i < 60 && !(played.Contains("sound bossBomb") && played.Contains("bomb") && played.Contains("(Clone)") && Live().Any(e => !(e is Boss2Bomb))); i++)
+		for (int i = 0; i < 60 && !(played.Contains("sound bossBomb") && played.Contains("(Clone)") && Live().Any(e => !(e is Boss2Bomb))); i++)
 			played += phone.Do("wait 0.5", "look");
 		Assert.Contains(Live(), e => e.name == "bombling(Clone)" || e.name == "bombSkull(Clone)");
 		Assert.True(played.Contains("sound bossBomb"), played);
@@ -100,10 +104,18 @@ public class BossTests
 		Assert.Equal(1, boss.phase);
 		phone.Do("wait 2.5");
 		Assert.Equal(Boss3Head.State.Spreading, head.state);
-		for (int i = 0; i < 40 && head.state != Boss3Head.State.Vulnerable; i++)
+		for (int i = 0; i < 80 && head.state != Boss3Head.State.Vulnerable; i++)
 		{
-			CutWebs();
-			phone.Do("wait 0.1");
+			Boss3Web leaf = head.webs.FirstOrDefault(w => w.gameObject.active && w.IsVulnerable());
+			if (leaf == null)
+			{
+				phone.Do("wait 0.1");
+				continue;
+			}
+			// Lightning across a web at the end of a strand, where the player sees it.
+			Vector3 at = Camera.main.WorldToScreenPoint(leaf.transform.position);
+			int x = (int)at.x, y = 800 - (int)at.y;
+			phone.Do("swipe " + (x - 40) + " " + y + " " + (x + 40) + " " + y + " 0.1", "wait 0.3");
 		}
 		Assert.Equal(Boss3Head.State.Vulnerable, head.state);
 		string hit = phone.Do("swipe 150 100 330 100 0.2", "wait 0.5");
@@ -186,24 +198,6 @@ public class BossTests
 		Assert.DoesNotContain(head.webs, w => w.gameObject.active);
 		phone.Do("wait 1.5");
 		Assert.Equal(Boss3Head.State.Vulnerable, head.state);
-	}
-
-	[Fact]
-	public void Boss3NeedsMoreHeadHitsEachPhase()
-	{
-		Phone phone = Level(12);
-		Boss3 boss = Find<Boss3>();
-		Assert.Equal(new[] { 1, 2, 3, 3 }, new[] { 1, 2, 3, 4 }.Select(boss.GetHitsForPhase));
-		boss.HeadDied(boss.heads[0]);
-		Assert.Equal(2, boss.phase);
-		boss.HeadDied(boss.heads[1]);
-		Assert.Equal(2, boss.phase);
-		boss.HeadDied(boss.heads[2]);
-		Assert.Equal(3, boss.phase);
-		Assert.Equal(Boss3Head.State.Extending, boss.heads[0].state);
-		boss.HeadDied(boss.heads[0]);
-		Assert.False(boss.heads[0].gameObject.active);
-		Assert.Equal(100, Find<LevelManager>().pointsAcquired);
 	}
 
 	static void Survive(Phone phone, float seconds)

@@ -8,14 +8,17 @@ public class LevelTests
 {
 	static LevelManager Manager { get { return Find<LevelManager>(); } }
 
-	/// <summary>A new game, then the level opened directly.</summary>
-	static Phone Level(int number, bool hard = false)
+	/// <summary>Where `look` shows the first object of that name.</summary>
+	static Vector2 Spot(Phone phone, string name)
 	{
-		Phone phone = new Phone();
-		phone.Start("press newGameButton", "press normalGameButton");
-		if (hard) ProgressTracker.progressTracker.OnNewGame(true);
-		phone.Do("load ScrollingLevel " + number);
-		return phone;
+		string[] words = phone.Do("look").Split('\n').First(l => l.StartsWith(name + " ")).Split(' ');
+		return new Vector2(int.Parse(words[1]), int.Parse(words[2]));
+	}
+
+	/// <summary>A swipe down across the point, not from the ship: lightning.</summary>
+	static string Zap(Phone phone, Vector2 at)
+	{
+		return phone.Do("swipe " + at.x + " " + (at.y - 60) + " " + at.x + " " + (at.y + 120) + " 0.2", "wait 0.5");
 	}
 
 	[Fact]
@@ -39,7 +42,8 @@ public class LevelTests
 	[Fact]
 	public void ASwipeFromTheShipFiresTheCannon()
 	{
-		Phone phone = Level(2);
+		Phone phone = new Phone();
+		phone.StartLevel(2);
 		string fired = phone.Do("wait 2.5", "swipe 240 700 200 400 0.5", "wait 1.3");
 		Assert.Contains("sound cannon", fired);
 		Assert.Contains("sound enemyDeath", fired);
@@ -49,7 +53,8 @@ public class LevelTests
 	[Fact]
 	public void ASwipeAcrossEnemiesChainsLightning()
 	{
-		Phone phone = Level(2);
+		Phone phone = new Phone();
+		phone.StartLevel(2);
 		string chain = phone.Do("wait 2.7", "swipe 140 0 140 250 0.3", "wait 1");
 		Assert.Equal(2, chain.Split('\n').Count(l => l == "sound zap"));
 		Assert.Equal(2, chain.Split('\n').Count(l => l == "sound enemyDeath"));
@@ -60,7 +65,8 @@ public class LevelTests
 	[Fact]
 	public void ATapPlacesABombThatGoesOffAfterItsFuse()
 	{
-		Phone phone = Level(2);
+		Phone phone = new Phone();
+		phone.StartLevel(2);
 		phone.Do("wait 2.7", "tap 140 150");
 		Bomb bomb = Find<Bomb>();
 		Assert.Equal(new Vector3(2, 0, -5), bomb.transform.position);
@@ -73,7 +79,8 @@ public class LevelTests
 	[Fact]
 	public void TwoFingersRaiseAShieldThatStopsShots()
 	{
-		Phone phone = Level(2);
+		Phone phone = new Phone();
+		phone.StartLevel(2);
 		string held = phone.Do("wait 6", "two 140 600 340 600 1.9", "wait 0.5", "two 140 600 340 600 1.9");
 		Assert.Contains("sound shieldHum", held);
 		Assert.Contains("sound shieldHit", held);
@@ -84,27 +91,38 @@ public class LevelTests
 	[Fact]
 	public void EnemyKindsActAsTheirClassesSay()
 	{
-		Phone phone = Level(3);
+		Phone phone = new Phone();
+		phone.StartLevel(3);
 		bool fired = false;
 		for (int i = 0; i < 80 && !fired; i++)
 			fired = phone.Do("wait 0.25", "look").Contains("teleporter(Clone)") && phone.Do("look").Contains("enemyShotsShot");
 		Assert.True(fired);
-		bool hatched = false;
-		for (int i = 0; i < 40 && !hatched; i++)
-			hatched = phone.Do("wait 0.5") != null && Object.FindObjectsOfType<SquidBabyEnemy>().Any(s => !s.armored && s.transform.position.z >= 0);
-		Assert.True(hatched);
-		phone = Level(4);
-		phone.Do("wait 11.5");
+		for (int i = 0; i < 40 && !Object.FindObjectsOfType<SquidBabyEnemy>().Any(s => !s.armored && s.transform.position.z >= 0); i++)
+			phone.Do("wait 0.5");
+		Assert.Contains(Object.FindObjectsOfType<SquidBabyEnemy>(), s => !s.armored && s.transform.position.z >= 0);
+
+		phone = new Phone();
+		phone.StartLevel(4);
+		phone.Do("wait 10");
+		BaseEnemy elite = Named<BaseEnemy>("elite(Clone)");
+		Assert.Contains("sound armorBreak", Zap(phone, Spot(phone, "elite(Clone)")));
+		Assert.True(elite.gameObject.active);
+		phone.Do("wait 1");
 		Assert.True(Object.FindObjectsOfType<WalkerShotEnemy>().Length >= 2);
-		phone = Level(1);
+		Assert.Contains("sound enemyDeath", Zap(phone, Spot(phone, "elite(Clone)")));
+		Assert.False(elite.gameObject.active);
+
+		phone = new Phone();
+		phone.StartLevel(1);
 		phone.Do("wait 6");
 		SkullEnemy skull = Find<SkullEnemy>();
-		skull.Kill(BaseEnemy.VulnerabilityTypes.BOMB);
+		Vector2 blast = Spot(phone, "skull(Clone)") + new Vector2(0, 140);
+		Assert.Contains("sound bomb", phone.Do("tap " + blast.x + " " + blast.y, "wait 1.6"));
+		Vector2 spot = Spot(phone, "skull(Clone)");
+		Assert.True((spot - blast).magnitude < 50, "the blast missed the skull at " + spot);
 		Assert.True(skull.gameObject.active);
-		Assert.DoesNotContain("sound enemyDeath", phone.Do("wait 0.1"));
-		skull.Kill(BaseEnemy.VulnerabilityTypes.LIGHTNING);
+		Assert.Contains("sound enemyDeath", Zap(phone, spot));
 		Assert.False(skull.gameObject.active);
-		Assert.Contains("sound enemyDeath", phone.Do());
 		Assert.Contains("deathEffectsEffect(Clone)", phone.Do("look"));
 	}
 
@@ -114,26 +132,32 @@ public class LevelTests
 		return phone.Do("look").Split('\n').Where(l => l.StartsWith(name) && char.IsDigit(l[name.Length]) && int.Parse(l.Split(' ')[2]) < 800).ToArray();
 	}
 
+	/// <summary>Waits until that is printed; returns all printed meanwhile.</summary>
+	static string Until(Phone phone, string printed)
+	{
+		string text = "";
+		for (int i = 0; i < 120 && !text.Contains(printed); i++) text += phone.Do("wait 0.25");
+		return text;
+	}
+
 	[Fact]
 	public void HitsCostMarkersThenLivesThenTheLevel()
 	{
-		Phone phone = Level(2);
-		PlayerShip ship = PlayerShip.playerShip;
+		Phone phone = new Phone();
+		phone.StartLevel(2);
 		phone.Do("wait 3");
 		Assert.Equal(new[] { "hp0 455 725", "hp1 455 775" }, Markers(phone, "hp"));
 		Assert.Equal(new[] { "life0 25 725" }, Markers(phone, "life"));
-		ship.TakeHit();
-		Assert.Contains("sound hit", phone.Do("wait 0.1"));
+		Assert.Contains("sound hit", Until(phone, "sound hit"));
 		Assert.Equal(new[] { "hp1 455 775" }, Markers(phone, "hp"));
-		ship.TakeHit();
-		Assert.Contains("sound death", phone.Do("wait 5"));
-		Assert.Equal(0, ship.currentLives);
-		Assert.Equal(ship.maxHits, ship.currentHits);
-		ship.TakeHit();
-		ship.TakeHit();
-		phone.Do("wait 3");
-		Assert.Equal(LevelManager.LevelState.Lost, Manager.levelState);
+		Assert.Contains("sound death", Until(phone, "sound death"));
+		Assert.Contains("sound respawn", Until(phone, "sound respawn"));
+		Assert.Empty(Markers(phone, "life"));
+		Assert.Equal(2, Markers(phone, "hp").Length);
+		Assert.Contains("sound death", Until(phone, "sound death"));
+		phone.Do("wait 2");
 		Assert.Contains("failPopup", phone.Do("look"));
+		Assert.Contains("button menuButton", phone.Gui());
 		Assert.Contains("scene ScrollingLevel 2", phone.Do("press retryButton"));
 		phone.Do("wait 1", "key T", "wait 2");
 		Assert.True(Manager.WasLevelLost());
@@ -143,7 +167,8 @@ public class LevelTests
 	[Fact]
 	public void PauseStopsTimeUntilResumed()
 	{
-		Phone phone = Level(0);
+		Phone phone = new Phone();
+		phone.StartLevel(0);
 		Color light = RenderSettings.ambientLight;
 		phone.Do("wait 2", "key Escape");
 		Assert.True(Manager.paused);
@@ -172,7 +197,10 @@ public class LevelTests
 	[Fact]
 	public void ArmourComesOffFirstAndElitesHitTwiceInHardMode()
 	{
-		Phone phone = Level(4, true);
+		Phone phone = new Phone();
+		phone.Start("press newGameButton", "press normalGameButton");
+		ProgressTracker.progressTracker.OnNewGame(true);
+		phone.Do("load ScrollingLevel 4");
 		phone.Do("wait 10");
 		BaseEnemy elite = Named<BaseEnemy>("elite(Clone)");
 		Assert.Equal("eliteHard", elite.renderer.material.mainTexture.name);
@@ -191,7 +219,8 @@ public class LevelTests
 		second.HitPlayer();
 		Assert.Equal(hits - 2, PlayerShip.playerShip.currentHits);
 
-		phone = Level(4);
+		phone = new Phone();
+		phone.StartLevel(4);
 		phone.Do("wait 10");
 		hits = PlayerShip.playerShip.currentHits;
 		Named<BaseEnemy>("elite(Clone)").HitPlayer();
@@ -201,7 +230,8 @@ public class LevelTests
 	[Fact]
 	public void ABlockingEnemyStopsTheCannonBall()
 	{
-		Phone phone = Level(0);
+		Phone phone = new Phone();
+		phone.StartLevel(0);
 		phone.Do("wait 7", "swipe 240 700 240 500 0.5");
 		CannonBall shot = Find<CannonBall>();
 		BaseEnemy armoured = Named<BaseEnemy>("armoured(Clone)");
@@ -215,7 +245,8 @@ public class LevelTests
 	[Fact]
 	public void AWaveCompletesOnlyOnceAllItsEnemiesWereHandedOut()
 	{
-		Phone phone = Level(0);
+		Phone phone = new Phone();
+		phone.StartLevel(0);
 		EnemyWave wave = Manager.enemyManager.GetComponentsInChildren<EnemyWave>(true).First(w => w.enemyPool.baseEnemy.name == "basic");
 		wave.totalEnemiesInWave = 6;
 		phone.Do("wait 6");
@@ -227,7 +258,8 @@ public class LevelTests
 	[Fact]
 	public void ALevelThatNeedsAllEnemiesDeadWaitsForThem()
 	{
-		Phone phone = Level(0);
+		Phone phone = new Phone();
+		phone.StartLevel(0);
 		Manager.allEnemiesMustDie = true;
 		phone.Do("wait 37");
 		BaseEnemy late = Named<EnemyPool>("basicPool").GetAvailable();
@@ -244,7 +276,8 @@ public class LevelTests
 	[Fact]
 	public void TrophyPiecesAreRecordedOnAWinOnly()
 	{
-		Phone phone = Level(0);
+		Phone phone = new Phone();
+		phone.StartLevel(0);
 		phone.Do("wait 9");
 		Named<TrophyPieceItem>("trophyPiece(Clone)").Kill(BaseEnemy.VulnerabilityTypes.CANNON);
 		Assert.Contains("sound trophy", phone.Do());
@@ -261,7 +294,8 @@ public class LevelTests
 	[Fact]
 	public void ScrollingArtRunsAndComesBack()
 	{
-		Phone phone = Level(1);
+		Phone phone = new Phone();
+		phone.StartLevel(1);
 		GameObject ground = Named<LevelScrollWithTextureSwap>("ground").gameObject;
 		Texture first = ground.renderer.material.mainTexture;
 		Vector2 offset = Named<LevelScroll>("groundShadow").renderer.material.mainTextureOffset;

@@ -175,11 +175,13 @@ public class MenuTests
 		phone.Do("load Trophies", "wait 1");
 		Assert.Contains("texture lock", phone.Gui());
 		TrophyController room = (TrophyController)Object.FindObjectOfType(typeof(TrophyController));
-		Assert.Contains("no button", phone.Do("press infoPanel", "press nothing"));
+		Assert.DoesNotContain("label downArrow", phone.Do("press infoPanel", "gui"));
 		Assert.Equal(TrophyController.TransitionState.Hidden, room.transitionState);
 		phone.Do("press rightArrowStyle", "wait 2");
 		Assert.Equal(1, room.displayedTrophy);
-		Assert.DoesNotContain("texture lock", phone.Gui());
+		string shown = phone.Gui();
+		Assert.DoesNotContain("texture lock", shown);
+		Assert.Contains("label downArrow", shown);
 		Assert.Equal(0.5f, room.trophyLight.intensity, 2);
 		Assert.Contains("sound swish", phone.Do("press infoPanel", "wait 1"));
 		Assert.Contains("label description", phone.Gui());

@@ -19,11 +19,6 @@ static class World
 		cam.transform.rotation = Quaternion.Euler(90, 180, 0);
 	}
 
-	public static void Run(float seconds)
-	{
-		for (float t = 0; t < seconds; t += Engine.frameStep) Engine.Step();
-	}
-
 	public static void Near(Vector2 expected, Vector2 actual)
 	{
 		Xunit.Assert.True((expected - actual).magnitude < 0.01f, "expected " + expected + ", got " + actual);

@@ -56,7 +56,6 @@ namespace UnityEngine
 				if (go && !go.transform.root.gameObject.keep) DestroyNow(go);
 			invokes.RemoveAll(i => !i.target);
 			Application.loadedLevel = levels.IndexOf(name);
-			Application.loadedLevelName = name;
 			Print("scene " + name);
 			sceneReady = false;
 			try { sceneBuilder(name); }

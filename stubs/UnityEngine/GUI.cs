@@ -7,7 +7,6 @@ namespace UnityEngine
 	public class GUIStyleState
 	{
 		public Texture2D background;
-		public Color textColor = Color.black;
 	}
 
 	public class GUIStyle
@@ -18,7 +17,7 @@ namespace UnityEngine
 		public GUIStyle(GUIStyle other)
 		{
 			name = other.name;
-			normal = new GUIStyleState { background = other.normal.background, textColor = other.normal.textColor };
+			normal = new GUIStyleState { background = other.normal.background };
 		}
 	}
 
@@ -29,8 +28,6 @@ namespace UnityEngine
 		{
 			public string kind, style;
 			public Rect rect;
-			public Color color;
-			public override string ToString() { return kind + " " + style + " " + rect; }
 		}
 
 		public static Color color = Color.white;
@@ -46,7 +43,7 @@ namespace UnityEngine
 
 		static void Record(string kind, Rect rect, string style)
 		{
-			controls.Add(new Control { kind = kind, style = style, rect = rect, color = color });
+			controls.Add(new Control { kind = kind, style = style, rect = rect });
 		}
 
 		/// <summary>True in the frame a tap pressed and released inside the rect; the first such button takes it.</summary>

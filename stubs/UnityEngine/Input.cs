@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	public enum KeyCode { None, Escape, T, Space }
+	public enum KeyCode { Escape, T, Space }
 
 	public struct Touch
 	{

@@ -65,7 +65,6 @@ namespace UnityEngine
 		internal bool keep;
 		public Transform transform;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -74,8 +73,6 @@ namespace UnityEngine
 			components.Add(transform);
 			Engine.objects.Add(this);
 		}
-
-		public GameObject gameObject { get { return this; } }
 
 		/// <summary>Unity 3: sets this object only; Awake runs on first activation.</summary>
 		public bool active
@@ -129,8 +126,6 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 	}
 
 	public class Component : Object
@@ -139,8 +134,6 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public AudioSource audio { get { return gameObject.audio; } }
-		public Light light { get { return gameObject.light; } }
-		public Camera camera { get { return gameObject.camera; } }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public Component GetComponent(string type)

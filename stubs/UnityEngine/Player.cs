@@ -12,11 +12,9 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		/// <summary>At 0 game time stands still, while Update and OnGUI still run.</summary>
 		public static float timeScale = 1;
-		public static int frameCount { get; private set; }
 
 		internal static void Advance(float step)
 		{
-			frameCount++;
 			deltaTime = step * timeScale;
 			time += deltaTime;
 		}
@@ -31,7 +29,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static int loadedLevel { get; internal set; }
-		public static string loadedLevelName { get; internal set; }
 
 		/// <summary>Takes effect at the end of the frame; an unknown name is reported and nothing loads.</summary>
 		public static void LoadLevel(string name)

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 
 		/// <summary>The first enabled camera on an active object.</summary>
@@ -80,7 +79,6 @@ namespace UnityEngine
 		public Material material
 		{
 			get { return ownMaterial ?? (ownMaterial = new Material { name = name }); }
-			set { ownMaterial = value; }
 		}
 	}
 
@@ -89,7 +87,6 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public float intensity = 1;
-		public Color color = Color.white;
 	}
 
 	public static class RenderSettings
