@@ -21,6 +21,18 @@ public class BossTests
 		return manager == null ? new BaseEnemy[0] : manager.enemyManager.activeEnemies.Where(e => e.gameObject.active).ToArray();
 	}
 
+	/// <summary>Plays on a quarter second at a time, at most that many times, until found gives something.</summary>
+	static T WaitFor<T>(Phone phone, int tries, System.Func<T> found) where T : class
+	{
+		T thing = found();
+		for (int i = 0; i < tries && thing == null; i++)
+		{
+			phone.Do("wait 0.25");
+			thing = found();
+		}
+		return thing;
+	}
+
 	/// <summary>Cuts every web that can be cut now, leaves first.</summary>
 	static void CutWebs()
 	{
@@ -57,12 +69,7 @@ public class BossTests
 		Phone phone = Level(5);
 		Assert.Contains("scene ScrollingLevel 5\nsound bossMusic", started);
 		Assert.DoesNotContain("levelMusic", started);
-		Boss2Bomb bomb = null;
-		for (int i = 0; i < 20 && bomb == null; i++)
-		{
-			phone.Do("wait 0.25");
-			bomb = Find<Boss2Bomb>();
-		}
+		Boss2Bomb bomb = WaitFor(phone, 20, () => Find<Boss2Bomb>());
 		Vector3 small = bomb.transform.localScale;
 		phone.Do("wait 0.5");
 		Assert.True(bomb.transform.localScale.x > small.x);
@@ -78,12 +85,8 @@ public class BossTests
 	public void ABombShotAfterItArmedGrowsAgainWhenTheWaveTakesItBack()
 	{
 		Phone phone = Level(5);
-		Boss2Bomb bomb = null;
-		for (int i = 0; i < 80 && bomb == null; i++)
-		{
-			phone.Do("wait 0.25");
-			bomb = Live().OfType<Boss2Bomb>().FirstOrDefault(b => b.armed && !b.dying && b.screenPosition.y < 650);
-		}
+		Boss2Bomb bomb = WaitFor(phone, 80, () => Live().OfType<Boss2Bomb>().FirstOrDefault(b => b.armed && !b.dying && b.screenPosition.y < 650));
+		// The bomb weapon goes off 1.5 s after the tap; a live bomb walks about 160 px down the screen meanwhile.
 		string played = phone.Do("tap 240 " + (960 - (int)bomb.screenPosition.y));
 		for (int i = 0; i < 12 && bomb.gameObject.active; i++) played += phone.Do("wait 0.25");
 		Assert.Contains("sound enemyDeath", played);

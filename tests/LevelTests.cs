@@ -116,6 +116,7 @@ public class LevelTests
 		phone.StartLevel(1);
 		phone.Do("wait 6");
 		SkullEnemy skull = Find<SkullEnemy>();
+		// The bomb goes off 1.5 s after the tap, when the skull has come about 140 px further down.
 		Vector2 blast = Spot(phone, "skull(Clone)") + new Vector2(0, 140);
 		Assert.Contains("sound bomb", phone.Do("tap " + blast.x + " " + blast.y, "wait 1.6"));
 		Vector2 spot = Spot(phone, "skull(Clone)");
