@@ -265,7 +265,7 @@ public static partial class Scenes
 				SquidBabyEnemy squid = EnemyPool<SquidBabyEnemy>(level, "squid", 3);
 				squid.eggAnimation = Sprite("egg", P(0, -20), squid.transform).GetComponent<AnimationController>();
 				level.wiring.Add(manager => squid.enemyManager = manager);
-				Wave(level, squid, 3, 5, 2, P(0, -9));
+				Wave(level, squid, 3, 5, 2, P(0, -8.4f));
 				TeleportingEnemy teleporter = EnemyPool<TeleportingEnemy>(level, "teleporter", 1);
 				teleporter.projectilePool = level.shots;
 				teleporter.hideTime = 3;

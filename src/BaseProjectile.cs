@@ -42,12 +42,12 @@ public class BaseProjectile : MonoBehaviour {
 		#endregion
 		
 		screenPosition = ClickTracker.ConvertWorldToScreen(transform.position);
-		// Being blocked deactivates the projectile but the player test below still runs this
-		// frame.
+		// Being blocked deactivates the projectile, so it can no longer hit the player this frame.
 		if(PlayerShip.playerShip.shield.gameObject.active && ProjectileManager.ShieldToPointCollision(screenPosition, PlayerShip.playerShip.shield))
 		{
 			Deactivate();
 			SoundManager.soundManager.PlayShieldHitSound();
+			return;
 		}			
 			
 		// The projectile can hit the player as well.

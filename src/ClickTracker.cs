@@ -334,7 +334,6 @@ public class ClickTracker : MonoBehaviour {
 			//see if it was a swipe
 			if( swiping ) {
 				EndSwipe(t);
-				OnSwipeEndEvent(t);
 				clickState = ClickState.None;
 			} else {
 				//it wasnt a swipe, so it was just a click

@@ -64,6 +64,16 @@ public class LineCollisionInfo : BaseCollisionInfo {
 		float fromThis  = Mathf.Min(SqDistanceToLine(startPoint, endPoint, otherStart), SqDistanceToLine(startPoint,endPoint, otherEnd));
 		float fromOther = Mathf.Min(SqDistanceToLine(otherStart, otherEnd, startPoint), SqDistanceToLine(otherStart, otherEnd, endPoint));
 		float tDist = Mathf.Min(fromThis, fromOther); // Find min of all four
+		
+		// Segments that cross each other are at no distance, however far their ends are
+		Vector2 thisDir = endPoint - startPoint, otherDir = otherEnd - otherStart, gap = otherStart - startPoint;
+		float cross = thisDir.x * otherDir.y - thisDir.y * otherDir.x;
+		float alongThis = (gap.x * otherDir.y - gap.y * otherDir.x) / cross;
+		float alongOther = (gap.x * thisDir.y - gap.y * thisDir.x) / cross;
+		if(alongThis >= 0 && alongThis <= 1 && alongOther >= 0 && alongOther <= 1)
+		{
+			tDist = 0;
+		}
 	
 		// otherWidth is added like a radius, matching BaseCollisionInfo.ToLineCollision.
 		float circleRad = radius + otherWidth;

@@ -33,26 +33,25 @@ public class ScreenBounds : MonoBehaviour {
 		}
 		float height = Mathf.Abs(inGameMarker1.position.z - inGameMarker2.position.z);
 
-		// The Rect's y axis holds world z here, while the two-argument overload below compares
-		// position.y against it.
+		// The Rect's y axis holds world z here.
 		gameBounds = new Rect(minX, minZ, width, height);
 
 	}
 	
 	
 	public bool IsPositionOffscreen(Vector3 position){
-		return gameBounds.Contains(new Vector2(position.x, position.z));
+		return !gameBounds.Contains(new Vector2(position.x, position.z));
 	}
 
 	public bool IsPositionOffscreen(Vector3 position, float radius){
-		return position.x < gameBounds.xMin - radius ||	position.x > gameBounds.xMax + radius || position.y < gameBounds.yMin - radius || position.y > gameBounds.yMax + radius;
+		return position.x < gameBounds.xMin - radius ||	position.x > gameBounds.xMax + radius || position.z < gameBounds.yMin - radius || position.z > gameBounds.yMax + radius;
 	}
 
 	public Vector2 GetGameDimensions(){
 		Vector3 topLeft = ClickTracker.ConvertScreenCoordsToWorld( Vector3.zero );
-		Vector3 bottomRight = ClickTracker.ConvertScreenCoordsToWorld( new Vector3(Screen.width, 0, Screen.height) );
+		Vector3 bottomRight = ClickTracker.ConvertScreenCoordsToWorld( new Vector3(Screen.width, Screen.height, 0) );
 
-		return new Vector2( Mathf.Abs(topLeft.x - bottomRight.x), Mathf.Abs(topLeft.y - bottomRight.y) );
+		return new Vector2( Mathf.Abs(topLeft.x - bottomRight.x), Mathf.Abs(topLeft.z - bottomRight.z) );
 
 	}
 	void OnDrawGizmos() {

@@ -44,7 +44,10 @@ public class LevelTests
 	{
 		Phone phone = new Phone();
 		phone.StartLevel(2);
+		int swipeEnds = 0;
+		ClickTracker.clickTracker.SwipeEndListeners.Add(swipe => swipeEnds++);
 		string fired = phone.Do("wait 2.5", "swipe 240 700 200 400 0.5", "wait 1.3");
+		Assert.Equal(1, swipeEnds);
 		Assert.Contains("sound cannon", fired);
 		Assert.Contains("sound enemyDeath", fired);
 		Assert.Equal(1, Manager.pointsAcquired);
@@ -86,6 +89,18 @@ public class LevelTests
 		Assert.Contains("sound shieldHit", held);
 		Assert.DoesNotContain("sound hit", held);
 		Assert.Equal(PlayerShip.playerShip.maxHits, PlayerShip.playerShip.currentHits);
+
+		// A shot the shield stops where it covers the ship does not hit the ship as well.
+		Shield shield = PlayerShip.playerShip.shield;
+		shield.gameObject.active = true;
+		Vector3 ship = PlayerShip.playerShip.transform.position;
+		shield.PositionShield(ship + Vector3.right * 2, ship - Vector3.right * 2);
+		BaseProjectile shot = Named<ProjectilePool>("enemyShots").GetAvailable();
+		shot.Reset(ship, Vector3.forward);
+		string blocked = phone.Do("wait 0.03");
+		Assert.Contains("sound shieldHit", blocked);
+		Assert.DoesNotContain("sound hit", blocked);
+		Assert.False(shot.gameObject.active);
 	}
 
 	[Fact]

@@ -95,7 +95,27 @@ public class RulesTests
 		Assert.True(line.ToPointCollision(new Vector2(240, 276)));
 		Assert.False(line.ToPointCollision(new Vector2(240, 274)));
 		Assert.True(line.ToLineCollision(new Vector2(200, 520), new Vector2(280, 520), 0));
+		Assert.True(line.ToLineCollision(new Vector2(100, 400), new Vector2(380, 400), 0));
+		Assert.False(line.ToLineCollision(new Vector2(100, 600), new Vector2(380, 600), 0));
 		Assert.False(line.ToCircleCollision(new Vector2(300, 400), 30));
+	}
+
+	[Fact]
+	public void ScreenBoundsTellWhatLiesOffTheScreen()
+	{
+		World.Fresh();
+		ScreenBounds bounds = World.Add<ScreenBounds>("bounds");
+		bounds.inGameMarker1 = new GameObject("marker1").transform;
+		bounds.inGameMarker2 = new GameObject("marker2").transform;
+		bounds.inGameMarker1.position = new Vector3(4.8f, 0, -8);
+		bounds.inGameMarker2.position = new Vector3(-4.8f, 0, 8);
+		Engine.Step();
+		Assert.False(bounds.IsPositionOffscreen(new Vector3(1, 0, 7)));
+		Assert.True(bounds.IsPositionOffscreen(new Vector3(1, 0, 9)));
+		Assert.False(bounds.IsPositionOffscreen(new Vector3(1, 0, 8.4f), 0.5f));
+		Assert.True(bounds.IsPositionOffscreen(new Vector3(1, 0, 8.6f), 0.5f));
+		Assert.True(bounds.IsPositionOffscreen(new Vector3(1, 0, -8.6f), 0.5f));
+		World.Near(new Vector2(9.6f, 16), bounds.GetGameDimensions());
 	}
 
 	[Fact]
