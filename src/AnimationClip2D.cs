@@ -142,13 +142,13 @@ public struct AnimationClip2D
 			}
 			else
 			{
-				// Backward half of an oscillation, which turns forward again one frame above
-				// startFrame.
-				currentFrame--;
-				if(currentFrame < startFrame)
+				// Backward half of an oscillation, which turns forward again one frame inside the
+				// end it started from: above startFrame, or below endFrame for a reversed clip.
+				currentFrame += isReversed ? 1 : -1;
+				if(currentFrame < startFrame || currentFrame > endFrame)
 				{
 					oscillatingForward = true;
-					currentFrame = startFrame + 1;
+					currentFrame = isReversed ? endFrame - 1 : startFrame + 1;
 				}
 			}
 			lastFrameChange = Time.time;

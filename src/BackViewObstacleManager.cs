@@ -104,12 +104,10 @@ public class BackViewObstacleManager : MonoBehaviour {
 				pos.y = wallSpawns[i];
 			}
 			
-			// Indexes trophies by the obstacle count, so trophies must be at least as long as
-			// obstacles or this throws.
-			if(trophies[i].randomAngle) {
-				trophies[i].transform.rotation = Quaternion.Euler(0, Random.Range(0, 360), 0);
+			if(obstacles[i].randomAngle) {
+				obstacles[i].transform.rotation = Quaternion.Euler(0, Random.Range(0, 360), 0);
 			}
-			trophies[i].transform.position = pos;
+			obstacles[i].transform.position = pos;
 		}
 	}
 	
@@ -275,9 +273,9 @@ public class BackViewObstacleManager : MonoBehaviour {
 		ChangeMoveSpeed(Mathf.Lerp(scrollSpeed, exitSpeed, p));
 		
 		if(p >= 0.5f) {
-			// The shrink starts at p - 0.35, so when it begins at p = 0.5 the ship is already 15%
-			// smaller, and it reaches zero at p = 1.
-			player.transform.localScale = Vector3.Lerp(initialScale, Vector3.zero, p - 0.35f);
+			// The shrink runs from p = 0.35, so when it begins at p = 0.5 the ship is already about
+			// a quarter smaller, and it reaches zero at p = 1.
+			player.transform.localScale = Vector3.Lerp(initialScale, Vector3.zero, (p - 0.35f) / 0.65f);
 			// Fades the mask to black over the second half, alpha 0 at p = 0.5 and 1 at p = 1.
 			mask.renderer.material.color = new Color(0, 0, 0, (p - 0.5f) * 2);
 		}

@@ -460,7 +460,7 @@ public class BaseEnemy : MonoBehaviour {
 			PlayDeathEffect();
 		}
 		// --- Deal with screen bounds checking
-		else if( screenPosition.y < -collision.radius) 
+		else if( screenPosition.y < (collision ? -collision.radius : 0)) 
 		{
 			Deactivate();
 		}

@@ -112,7 +112,6 @@ public class Boss3 : BaseEnemy {
 	
 	public override void Kill(VulnerabilityTypes attackType){
 		Kill(attackType, transform.position);
-		SoundManager.soundManager.PlayEnemyDeathSound();
 	}
 	
 	public override void Kill(VulnerabilityTypes attackType, Vector3 hitPosition){

@@ -362,7 +362,7 @@ public class Boss4 : BaseEnemy
 	{
 		state = State.Dying;
 		stateStart = Time.time;
-		leftSpawner.gameObject.active = rightArm.gameObject.active = false;
+		leftSpawner.gameObject.active = rightSpawner.gameObject.active = false;
 		SoundManager.soundManager.PlayBossDeathSound();
 		KillSpawns();
 		levelManager.GainPoints(GetPointValue());

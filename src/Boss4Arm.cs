@@ -203,7 +203,8 @@ public class Boss4Arm : BaseEnemy {
 			PlayerShip.playerShip.TakeHit ();
 			SpecialEffect effect = deathEffectPool.GetAvailable ();
 			
-			effect.PlayEffect (transform.position + transform.forward*(transform.lossyScale.z/2) + Vector3.up*7.0f);
+			if (effect)
+				effect.PlayEffect (transform.position + transform.forward*(transform.lossyScale.z/2) + Vector3.up*7.0f);
 			if (randomPositions) {
 				StartReceding ();
 			}

@@ -34,9 +34,8 @@ public class LevelScroll : MonoBehaviour {
 	private void Update () {
 		Vector2 offset = renderer.material.mainTextureOffset;
 		offset += scrollSpeed * Time.deltaTime;
-		// Both axes wrap within frameHeight, so any frame step added on x is lost on the next
-		// frame.
-		offset.x = Mathf.Repeat(offset.x, frameHeight);
+		// x holds the sprite-sheet column and wraps at the full width; y wraps within frameHeight.
+		offset.x = Mathf.Repeat(offset.x, 1);
 		offset.y = Mathf.Repeat (offset.y, frameHeight);
 		
 		if(Time.time > lastSwitchTime + animateRate) {

@@ -92,6 +92,9 @@ public class MantaEnemy : BaseEnemy {
 	public override void Reset () {
 		base.Reset ();
 		moveStart = transform.position;
+		state = State.Turning;
+		stateStart = Time.time;
+		turnStart = transform.rotation;
 	}
 	
 	public override int GetPointValue () {

@@ -17,10 +17,10 @@ public class SquidBabyEnemy : BaseEnemy {
 		if (!armored) {
 			transform.position += directionOfMovement * moveSpeed * Time.deltaTime;
 		} else {
-			// Time is wrapped to one 2π cycle so Sin stays accurate over long runs; swayMod varies
-			// speed and direction per enemy.
-			float cycleTime = Mathf.Repeat (Time.time - startTime, 2 * Mathf.PI);
-			Vector3 sway = new Vector3 (Mathf.Sin (cycleTime * swayMod)*2, 0, 0);
+			// The time, scaled by swayMod, is wrapped to one 2π cycle so Sin stays accurate over
+			// long runs; swayMod varies speed and direction per enemy.
+			float cycleTime = Mathf.Repeat ((Time.time - startTime) * swayMod, 2 * Mathf.PI);
+			Vector3 sway = new Vector3 (Mathf.Sin (cycleTime)*2, 0, 0);
 			transform.position += Vector3.forward * moveSpeed * Time.deltaTime + sway * Time.deltaTime;
 			// The egg hatches on its own once it crosses z = 0.
 			if (transform.position.z >= 0.0f) {

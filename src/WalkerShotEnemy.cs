@@ -40,7 +40,8 @@ public class WalkerShotEnemy : BaseEnemy
  
     protected override void Update ()
     {
-     float u = 
+     // A shot aimed straight ahead is already at its target x.
+     float u = targetX == launchX ? 1.0f :
             (transform.position.x - launchX)/
                 (targetX - launchX);
      

@@ -150,11 +150,14 @@ public class BossTests
 		for (int i = 0; i < 60 && boss.leftArm.currentClip != 3; i++)
 		{
 			foreach (SquidBabyEnemy squid in Live().OfType<SquidBabyEnemy>()) squid.Deactivate();
+			// Every death effect busy when the arm strikes.
+			foreach (SpecialEffect effect in boss.leftArm.deathEffectPool.effects) effect.PlayEffect(effect.transform.position);
 			ship.currentHits = ship.maxHits;
 			struck = phone.Do("wait 0.25");
 		}
 		Assert.Equal(3, boss.leftArm.currentClip);
 		Assert.Contains("sound hit", struck);
+		Assert.DoesNotContain("exception", struck);
 	}
 
 	[Fact]

@@ -140,6 +140,16 @@ public class LevelTests
 		Assert.Contains("sound enemyDeath", Zap(phone, spot));
 		Assert.False(skull.gameObject.active);
 		Assert.Contains("deathEffectsEffect(Clone)", phone.Do("look"));
+
+		// A manta taken back from its pool turns toward its first point before it moves.
+		phone = new Phone();
+		phone.StartLevel(2);
+		EnemyWave mantas = Manager.enemyManager.waves.First(w => w.enemyPool.baseEnemy is MantaEnemy);
+		mantas.totalEnemiesInWave = 3;
+		for (int i = 0; i < 1500 && !mantas.isComplete; i++, phone.Do("wait 0.03"))
+			PlayerShip.playerShip.currentHits = PlayerShip.playerShip.maxHits;
+		phone.Do("wait 0.1");
+		Assert.Contains(Object.FindObjectsOfType<MantaEnemy>(), m => Mathf.Abs(m.transform.position.z - mantas.spawnPosition.position.z) < 0.1f);
 	}
 
 	/// <summary>The markers with that name that `look` shows on the screen.</summary>
@@ -320,7 +330,10 @@ public class LevelTests
 		Assert.NotEqual(first, ground.renderer.material.mainTexture);
 		Assert.NotEqual(offset, Named<LevelScroll>("groundShadow").renderer.material.mainTextureOffset);
 		Assert.True(piece.position.z > 3);
-		phone.Do("wait 4.5");
+		System.Collections.Generic.HashSet<int> columns = new System.Collections.Generic.HashSet<int>();
+		for (int i = 0; i < 15; i++, phone.Do("wait 0.3"))
+			columns.Add((int)(Named<LevelScroll>("groundShadow").renderer.material.mainTextureOffset.x * 4 + 0.5f) % 4);
+		Assert.Equal(4, columns.Count);
 		Assert.True(piece.position.z < 0);
 		Assert.NotEqual(Vector2.zero, Named<SimpleScrolling>("clouds").renderer.material.mainTextureOffset);
 	}

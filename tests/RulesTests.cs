@@ -35,6 +35,8 @@ public class RulesTests
 		Assert.Equal(new[] { 0, 1, 2, 1, 0, 1 }, Frames(bounce, 6));
 		AnimationClip2D reversed = new AnimationClip2D(0, 2) { isReversed = true };
 		Assert.Equal(new[] { 2, 1, 0 }, Frames(reversed, 5));
+		AnimationClip2D reversedBounce = new AnimationClip2D(0, 2) { isReversed = true, animationStyle = AnimationClip2D.AnimationStyle.Oscillate };
+		Assert.Equal(new[] { 2, 1, 0, 1, 2, 1, 0 }, Frames(reversedBounce, 7));
 	}
 
 	[Fact]
