@@ -117,7 +117,6 @@ public static partial class Scenes
 		ResultsScreen results = Add<ResultsScreen>("Results");
 		results.numberLabels = Styles("digit", 10);
 		results.backViewResultsTexture = Tex("backViewResults");
-		results.resultsScreenYPercents = new[] { 0.2f, 0.277f, 0.428f, 0.51f, 0.683f, 0.76f };
 	}
 
 	static void Shop()

@@ -81,9 +81,8 @@ public class EndController : MonoBehaviour {
     Rect buttonRect = new Rect(panelRect.x + Screen.width * buttonOffset.x, panelRect.y + Screen.height * buttonOffset.y,
         Screen.width * buttonDimensions.x, Screen.height * buttonDimensions.y);
     
-    // Clamp01 is applied before dividing, so for a transitionDuration other than one this does not
-    // run exactly from 0 to 1.
-    float fraction = Mathf.Clamp01(Time.time - startTime) / transitionDuration;
+    // The fade runs from 0 to 1 over transitionDuration seconds.
+    float fraction = Mathf.Clamp01((Time.time - startTime) / transitionDuration);
     Color panelColor = GUI.color;
     if (phase == Phase.UNLOCKED_TROPHY) {
       panelColor.a = fraction;
@@ -97,9 +96,10 @@ public class EndController : MonoBehaviour {
       panelColor.a = 1.0f - fraction;
       GUI.color = panelColor;
       if (fraction >= 1.0f) {
-        // After fading out the trophy text, the hard-mode text fades in with the fraction still at
-        // one, so the next tap leads to the credits.
+        // After fading out the trophy text, the hard-mode text fades in from the start; the next
+        // tap leads to the credits.
         phase = Phase.UNLOCKED_HARD;
+        startTime = Time.time;
       }
     } else {
       panelColor.a = fraction;

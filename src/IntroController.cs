@@ -52,9 +52,8 @@ public class IntroController : MonoBehaviour {
   }
 
   private void HandleTransition() {
-    // Clamp01 is applied before dividing, so for a transitionDuration other than one the fade does
-    // not run exactly from 0 to 1.
-    float fraction = Mathf.Clamp01(Time.time - transitionStartTime) / transitionDuration;
+    // The fade runs from 0 to 1 over transitionDuration seconds.
+    float fraction = Mathf.Clamp01((Time.time - transitionStartTime) / transitionDuration);
     switch (transitionState) {
       case TransitionState.FADEOUT:
         color.r = color.g = color.b = 1 - fraction;

@@ -253,10 +253,14 @@ public class LevelManager : MonoBehaviour {
 	/// goes to next scene, called after the level end delay
 	/// </summary>
 	public void GoToNextScene() {
-		ProgressTracker.progressTracker.Save();
-		SoundManager.soundManager.StopEngineLoop();
-		SoundManager.soundManager.StopShieldLoop();
-		SoundManager.soundManager.StopBossDeathSound();
+		if(ProgressTracker.progressTracker) {
+			ProgressTracker.progressTracker.Save();
+		}
+		if(SoundManager.soundManager != null) {
+			SoundManager.soundManager.StopEngineLoop();
+			SoundManager.soundManager.StopShieldLoop();
+			SoundManager.soundManager.StopBossDeathSound();
+		}
 		Application.LoadLevel("Results");
 	}
 	
@@ -362,8 +366,10 @@ public class LevelManager : MonoBehaviour {
 				PlayBackSound();
 				loadLock = true;
 				Unpause();
-				SoundManager.soundManager.StopEngineLoop();
-				SoundManager.soundManager.StopShieldLoop();
+				if(SoundManager.soundManager != null) {
+					SoundManager.soundManager.StopEngineLoop();
+					SoundManager.soundManager.StopShieldLoop();
+				}
 				Application.LoadLevel("Menu");
 			}
 			

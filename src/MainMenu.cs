@@ -127,9 +127,10 @@ public class MainMenu : MonoBehaviour {
         {
             switch (confirmState)
             {
-                // Only the normal new game dialog is closed here; while either hard mode dialog is
-                // open, back acts on screenState instead and the dialog stays open.
+                // Any open dialog, normal or hard mode, is closed first.
                 case ConfirmState.NewGame:
+                case ConfirmState.NewGameHardTip:
+                case ConfirmState.NewGameHard:
                     confirmState = ConfirmState.None;
                     break;
                 default:

@@ -13,7 +13,7 @@ public class ResultsScreen : MonoBehaviour {
 	private float transitionStartTime;
 	public float transitionDuration = 0.75f;
 
-	public float[] resultsScreenYPercents = {0.2f, 0.277f, 0.428f, 0.51f, 0.683f};
+	public float[] resultsScreenYPercents = {0.2f, 0.277f, 0.428f, 0.51f, 0.683f, 0.76f};
 	public float resultsLeftAlignedPercent = 0.92f;
 	public float characterWidthPercent = 0.042f;
 	public float characterHeightPercent = 0.084f;
@@ -87,8 +87,8 @@ public class ResultsScreen : MonoBehaviour {
 				displayTotals[4] = (int) Mathf.Lerp(0, Mathf.Clamp( enemyPoints + trophyPoints - previousHighScore, 0, 100000), percentToTickComplete);	
 				break;
 			case TickPhase.totalCredits:
-				// The credit total counts up from the current money minus this run's points.
-				displayTotals[5] = (int) Mathf.Lerp(ProgressTracker.progressTracker.GetMoney() - enemyPoints - trophyPoints, ProgressTracker.progressTracker.GetMoney(), percentToTickComplete);
+				// The credit total counts up from the current money minus the credits this run gained.
+				displayTotals[5] = (int) Mathf.Lerp(ProgressTracker.progressTracker.GetMoney() - moneyGained, ProgressTracker.progressTracker.GetMoney(), percentToTickComplete);
 				break;
 			
 		}

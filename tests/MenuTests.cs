@@ -82,7 +82,10 @@ public class MenuTests
 		Tracker.Save();
 		phone.Start("press newGameButton", "press HardGameButton");
 		Assert.Contains("label hardModeTip", phone.Gui());
-		phone.Do("press infoPanel");
+		phone.Do("wait 2", "key Escape");
+		Assert.DoesNotContain("hardModeTip", phone.Gui());
+		Assert.Contains("button normalGameButton", phone.Gui());
+		phone.Do("press HardGameButton", "press infoPanel");
 		Assert.Contains("button noButton", phone.Gui());
 		Assert.Contains("scene Intro", phone.Do("press yesButton"));
 		Assert.True(Tracker.IsHardMode());
@@ -99,6 +102,11 @@ public class MenuTests
 		string rest = phone.Do("tap 240 400", "wait 4", "tap 240 400", "wait 4");
 		Assert.Contains("sound beep", rest);
 		Assert.Contains("scene ScrollingLevel 0", rest);
+
+		phone = new Phone();
+		phone.Start("press newGameButton", "press normalGameButton", "wait 3");
+		World.Find<IntroController>().transitionDuration = 2;
+		Assert.Contains("scene ScrollingLevel 0", phone.Do("tap 240 400", "wait 5", "tap 240 400", "wait 5", "tap 240 400", "wait 3"));
 	}
 
 	[Fact]
