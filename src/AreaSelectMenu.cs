@@ -205,16 +205,16 @@ public class AreaSelectMenu : MonoBehaviour {
   private void DrawFrame(int frame, Rect rect) {
     if (frame >= 0 && frame < areaNameTextures.Length) {
       int inSectionLevel = (frame % 7);
-      GUIStyle frame2 = null;
+      GUIStyle frameStyle = null;
       if (inSectionLevel == 5) {
-        frame2 = frameBoss;
+        frameStyle = frameBoss;
       } else if (inSectionLevel == 6) {
-        frame2 = frameBackview;
+        frameStyle = frameBackview;
       } else {
-        frame2 = frameNormal;
+        frameStyle = frameNormal;
       }
       bool unlocked = IsLevelUnlocked(frame);
-      if (GUI.Button(rect, "", frame2)) {
+      if (GUI.Button(rect, "", frameStyle)) {
         PlayStartSound();
         // The button still plays a sound when locked; loadLock stops a second tap from starting
         // another load before the scene changes.

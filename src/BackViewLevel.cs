@@ -21,13 +21,13 @@ public class BackViewLevel : LevelManager {
 	public override void OnLevelEnd () {
 		// The shared trophy value is swapped only while the base end-of-level logic runs, then
 		// restored, so other levels keep their own value.
-		int tempHolder = ProgressTracker.progressTracker.trophyPieceValue;
+		int normalTrophyValue = ProgressTracker.progressTracker.trophyPieceValue;
 		
 		ProgressTracker.progressTracker.trophyPieceValue = backViewTrophyValue;
 		
 		base.OnLevelEnd(); //do all the part of the old OnLevelEnd that we actually want to do
 		
-		ProgressTracker.progressTracker.trophyPieceValue = tempHolder;
+		ProgressTracker.progressTracker.trophyPieceValue = normalTrophyValue;
 		
 		obstacleManager.StartExitingPhase();
 	}

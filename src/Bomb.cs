@@ -38,12 +38,12 @@ public class Bomb : MonoBehaviour
 	{
 		// Calculate effect radius of the bomb for use in circle to circle collision
 		radius = 1f + (ProgressTracker.progressTracker.GetUpgradeLevel(ProgressTracker.UpgradeType.BOMB) * 0.5f);
-		Vector3 screenRadius = Camera.mainCamera.WorldToScreenPoint(Vector3.right * radius);
+		Vector3 edgeOfRadius = Camera.mainCamera.WorldToScreenPoint(Vector3.right * radius);
 		// Assumes the camera centres world zero on screen, so the screen distance from centre to
 		// the projected radius point is the radius in pixels.
-		this.screenRadius = (Screen.width * 0.5f) - screenRadius.x;
-		screenRadius = Camera.mainCamera.WorldToScreenPoint(Vector3.right * maxChargedRadius);
-		this.maxChargedScreenRadius = (Screen.width * 0.5f) - screenRadius.x;
+		this.screenRadius = (Screen.width * 0.5f) - edgeOfRadius.x;
+		edgeOfRadius = Camera.mainCamera.WorldToScreenPoint(Vector3.right * maxChargedRadius);
+		this.maxChargedScreenRadius = (Screen.width * 0.5f) - edgeOfRadius.x;
 		
 		// Events
 		ClickTracker.clickTracker.ClickListeners.Add(new ClickTracker.ClickEvent(PlaceBomb));

@@ -29,8 +29,8 @@ public class Boss2Bomb : BaseEnemy {
 		// Converts the world blast radius to pixels by projecting a point that far right of the
 		// world origin; this assumes the origin sits at screen centre, so width/2 minus that x is
 		// the radius on screen.
-		Vector3 o = Camera.mainCamera.WorldToScreenPoint(Vector3.right * worldBlastRadius);
-		blastRadius = (Screen.width * 0.5f) - o.x;
+		Vector3 edgeOfRadius = Camera.mainCamera.WorldToScreenPoint(Vector3.right * worldBlastRadius);
+		blastRadius = (Screen.width * 0.5f) - edgeOfRadius.x;
 		vulnerabilities = 3;
 	}
 	

@@ -79,15 +79,15 @@ public class Boss3Web : BaseEnemy
 	{
 		// A child counts as gone when the slot is empty or its object is inactive. Pooled webs are
 		// deactivated, not destroyed, so a stale reference can remain here.
-		bool child1 = children[0]==null;
-		if(!child1)
-			child1 = !children[0].gameObject.active;
+		bool firstGone = children[0]==null;
+		if(!firstGone)
+			firstGone = !children[0].gameObject.active;
 		
-		bool child2 = children[1]==null;
-		if(!child2)
-			child2 = !children[1].gameObject.active;
+		bool secondGone = children[1]==null;
+		if(!secondGone)
+			secondGone = !children[1].gameObject.active;
 		
-		return child1 && child2;
+		return firstGone && secondGone;
 	}
 	/// <summary>
 	/// Returns if there is an avaialble side for this web
@@ -97,16 +97,16 @@ public class Boss3Web : BaseEnemy
 	/// </returns>
 	public bool CanSpawn()
 	{
-		bool child1 = children[0]==null;
-		if(!child1)
-			child1 = !children[0].gameObject.active;
+		bool firstGone = children[0]==null;
+		if(!firstGone)
+			firstGone = !children[0].gameObject.active;
 		
-		bool child2 = children[1]==null;
-		if(!child2)
-			child2 = !children[1].gameObject.active;
+		bool secondGone = children[1]==null;
+		if(!secondGone)
+			secondGone = !children[1].gameObject.active;
 		// generation is at most lastGeneration (2) for a node that can branch, so a tree is at
 		// most three generations deep counting the root.
-		return (child1 || child2) && generation<lastGeneration;	
+		return (firstGone || secondGone) && generation<lastGeneration;	
 	}
 	/// <summary>
 	/// Returns if this object is vulnerable to being killed by normal bullets
@@ -360,24 +360,24 @@ public class Boss3Web : BaseEnemy
 			
 			// Every descendant dies with the cut node. This runs after the node is gone, so each
 			// child's parent.RemoveDead clears its link.
-			KillSeperatedWebs(this);
+			KillSeparatedWebs(this);
 		}
 		
 	}
 	
-	public void KillSeperatedWebs(Boss3Web killedWeb)
+	public void KillSeparatedWebs(Boss3Web killedWeb)
 	{
 		if(killedWeb.children[0])
 		{
 			// Recurses first so the deepest webs die before their parents. Each Kill below runs
-			// KillSeperatedWebs again on a subtree that has already been cleared.
-			KillSeperatedWebs(killedWeb.children[0]);
+			// KillSeparatedWebs again on a subtree that has already been cleared.
+			KillSeparatedWebs(killedWeb.children[0]);
 			if(killedWeb.children[0].gameObject.active)
 				killedWeb.children[0].Kill(BaseEnemy.VulnerabilityTypes.BOSSBOMB);
 		}
 		if(killedWeb.children[1])
 		{
-			KillSeperatedWebs(killedWeb.children[1]);
+			KillSeparatedWebs(killedWeb.children[1]);
 			if(killedWeb.children[1].gameObject.active)
 				killedWeb.children[1].Kill(BaseEnemy.VulnerabilityTypes.BOSSBOMB);
 		}

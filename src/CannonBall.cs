@@ -29,8 +29,8 @@ public class CannonBall : MonoBehaviour
 		ClickTracker.clickTracker.SwipeEndListeners.Add(new ClickTracker.SwipeEvent(Fire));
 		
 		// Calculate screen pixel radius of the cannon ball
-		Vector3 screenRadius = Camera.mainCamera.WorldToScreenPoint(Vector3.right * hitRadius);
-		this.screenRadius = (Screen.width * 0.5f) - screenRadius.x;
+		Vector3 edgeOfRadius = Camera.mainCamera.WorldToScreenPoint(Vector3.right * hitRadius);
+		this.screenRadius = (Screen.width * 0.5f) - edgeOfRadius.x;
 		screenRadiusSq = this.screenRadius * this.screenRadius;
 		
 		// Calculate the cannon ball's position in screenspace

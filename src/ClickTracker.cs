@@ -23,7 +23,7 @@ public class ClickTracker : MonoBehaviour {
 	public ScreenBounds levelBounds;
 	
 	public static Vector3 mouseWorldPosition;
-	public static Vector3 prevMouseWorldPositon;
+	public static Vector3 prevMouseWorldPosition;
 	public static Vector2 mouseScreenPosition; //mouse position on the screen
 	public static Vector2 prevMouseScreenPosition; //last frame's mouse position for the screen
 	public Vector2 clickPosition;
@@ -112,7 +112,7 @@ public class ClickTracker : MonoBehaviour {
 	//handles all the mouse input from players (this really just uses for testing on PC
 	private void HandleMouseInput() {
 		
-		prevMouseWorldPositon = mouseWorldPosition;
+		prevMouseWorldPosition = mouseWorldPosition;
 		mouseWorldPosition = ConvertScreenCoordsToWorld( Input.mousePosition );
 		prevMouseScreenPosition = mouseScreenPosition;
 		mouseScreenPosition = new Vector2( Input.mousePosition.x, Input.mousePosition.y );

@@ -22,7 +22,7 @@ public class EndController : MonoBehaviour {
   private Vector2 panelPosition = new Vector2(0f, 0.30f);
   private Vector2 panelDimensions = new Vector2(1f, 0.4f);
 
-  private Vector2 textoffset = new Vector2(0.05f, 0.05f);
+  private Vector2 textOffset = new Vector2(0.05f, 0.05f);
   private Vector2 textDimensions = new Vector2(0.9f, 0.3f);
 
   private Vector2 buttonOffset = new Vector2(0.1f, 0.3f);
@@ -76,7 +76,7 @@ public class EndController : MonoBehaviour {
 
     Rect panelRect = new Rect(Screen.width * panelPosition.x, Screen.height * panelPosition.y,
         Screen.width * panelDimensions.x, Screen.height * panelDimensions.y);
-    Rect textRect = new Rect(panelRect.x + Screen.width * textoffset.x, panelRect.y + Screen.height * textoffset.y,
+    Rect textRect = new Rect(panelRect.x + Screen.width * textOffset.x, panelRect.y + Screen.height * textOffset.y,
         Screen.width * textDimensions.x, Screen.height * textDimensions.y);
     Rect buttonRect = new Rect(panelRect.x + Screen.width * buttonOffset.x, panelRect.y + Screen.height * buttonOffset.y,
         Screen.width * buttonDimensions.x, Screen.height * buttonDimensions.y);

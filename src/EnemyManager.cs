@@ -90,26 +90,26 @@ public class EnemyManager : MonoBehaviour {
 	public bool PointToPlayerCollision (Vector2 screenCoords) {
 		Vector2 playerScreenPosition = PlayerShip.playerShip.screenPosition;
 		Vector2 diff = playerScreenPosition - screenCoords;
-		float distance = diff.sqrMagnitude;
+		float sqDistance = diff.sqrMagnitude;
 		// Compares squared distances against the stored squared radius, avoiding a square root.
-		if (distance < PlayerShip.playerShip.screenRadiusSq) return true;
+		if (sqDistance < PlayerShip.playerShip.screenRadiusSq) return true;
 		return false;
 	}
 	
 	public bool CircleToPlayerCollision (Vector2 screenCoords, float radius) {
 		Vector2 playerScreenPosition = PlayerShip.playerShip.screenPosition;
 		Vector2 diff = playerScreenPosition - screenCoords;
-		float distance = diff.sqrMagnitude;
+		float sqDistance = diff.sqrMagnitude;
 		float totalRadius = PlayerShip.playerShip.screenRadius + radius;
 		totalRadius *= totalRadius;
-		return distance < totalRadius;
+		return sqDistance < totalRadius;
 	}
 	
 	/// <summary>
 	/// Returns the squared distance from p to the segment, clamped to its ends; a zero-length
 	/// segment is treated as a point.
 	/// </summary>
-	static float DistanceToLine (Vector2 startPoint, Vector2 endPoint, Vector2 p) {
+	static float SqDistanceToLine (Vector2 startPoint, Vector2 endPoint, Vector2 p) {
 		float lSqMag, projFactor;
 		lSqMag = (startPoint - endPoint).sqrMagnitude;
 		if (lSqMag == 0.0) return (p - startPoint).sqrMagnitude;

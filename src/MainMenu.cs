@@ -59,12 +59,12 @@ public class MainMenu : MonoBehaviour {
     /// Fractions of screen width until Start scales them to pixels; -0.48333 puts the left button's
     /// left edge about 48% of the width left of centre.
     /// </summary>
-    private float buttonOffset1 = -0.48333f;
+    private float leftButtonOffset = -0.48333f;
     /// <summary>
     /// The right column starts 5% of the screen width right of centre, leaving a gap of about 1.7%
     /// between the columns.
     /// </summary>
-    private float buttonOffset2 = 0.05f;
+    private float rightButtonOffset = 0.05f;
     /// <summary>
     /// Width is a fraction of screen width and height a fraction of screen height; both become
     /// pixels in Start.
@@ -83,7 +83,7 @@ public class MainMenu : MonoBehaviour {
     /// </summary>
     private Vector2 panelPosition = new Vector2(0f, 0.2f);
     private Vector2 panelDimensions = new Vector2(1f, 0.4f);
-    private Vector2 textoffset = new Vector2(0.05f, 0.05f);
+    private Vector2 textOffset = new Vector2(0.05f, 0.05f);
     private Vector2 textDimensions = new Vector2(0.9f, 0.3f);
     private Vector2 infoButtonOffset = new Vector2(0.1f, 0.3f);
     private Vector2 infoButtonDimensions = new Vector2(0.15f, 0.09f);
@@ -100,8 +100,8 @@ public class MainMenu : MonoBehaviour {
 	private void Start () {
         // These fields are scaled in place, so Start must run exactly once; a second run would
         // multiply pixels by the width again. A resolution change after Start is not reflected.
-        buttonOffset1 *= Screen.width;
-        buttonOffset2 *= Screen.width;
+        leftButtonOffset *= Screen.width;
+        rightButtonOffset *= Screen.width;
         buttonDimensions.x *= Screen.width;
         buttonDimensions.y *= Screen.height;
 
@@ -245,7 +245,7 @@ public class MainMenu : MonoBehaviour {
     {
         // Play Game
         if (GUI.Button(
-                new Rect(Screen.width / 2 + buttonOffset1, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
+                new Rect(Screen.width / 2 + leftButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
                 string.Empty,
                 this.newGameButton))
         {
@@ -260,7 +260,7 @@ public class MainMenu : MonoBehaviour {
             // Continue only works once a game has been loaded; otherwise an inactive label is
             // drawn in the same spot so the layout stays fixed.
             if (GUI.Button(
-                new Rect(Screen.width / 2 + buttonOffset2, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
+                new Rect(Screen.width / 2 + rightButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
                 string.Empty,
                 this.continueButton))
             {
@@ -271,14 +271,14 @@ public class MainMenu : MonoBehaviour {
         else
         {
             GUI.Label(
-                new Rect(Screen.width / 2 + buttonOffset2, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
+                new Rect(Screen.width / 2 + rightButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
                 string.Empty,
                 this.inactiveContinueButton);
         }
 
         // Tutorial
         if (GUI.Button(
-                new Rect(Screen.width / 2 + buttonOffset2, Screen.height * screenPercent[1], buttonDimensions.x, buttonDimensions.y),
+                new Rect(Screen.width / 2 + rightButtonOffset, Screen.height * screenPercent[1], buttonDimensions.x, buttonDimensions.y),
                 string.Empty,
                 this.tutorialButton))
         {
@@ -290,7 +290,7 @@ public class MainMenu : MonoBehaviour {
 
         // Trophies
         if (GUI.Button(
-                new Rect(Screen.width / 2 + buttonOffset1, Screen.height * screenPercent[1], buttonDimensions.x, buttonDimensions.y),
+                new Rect(Screen.width / 2 + leftButtonOffset, Screen.height * screenPercent[1], buttonDimensions.x, buttonDimensions.y),
                 string.Empty,
                 this.trophiesButton) && !loadLock)
         {
@@ -316,20 +316,20 @@ public class MainMenu : MonoBehaviour {
     /// </summary>
     private void MainScreenAsLabels()
     {
-        GUI.Label(new Rect(Screen.width / 2 + buttonOffset1, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.newGameButton);
+        GUI.Label(new Rect(Screen.width / 2 + leftButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.newGameButton);
 
         // Continue
         if (ProgressTracker.progressTracker.isGameLoaded)
         {
-            GUI.Label(new Rect(Screen.width / 2 + buttonOffset2, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.continueButton);
+            GUI.Label(new Rect(Screen.width / 2 + rightButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.continueButton);
         }
         else
         {
-            GUI.Label(new Rect(Screen.width / 2 + buttonOffset2, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.inactiveContinueButton);
+            GUI.Label(new Rect(Screen.width / 2 + rightButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.inactiveContinueButton);
         }
 
-        GUI.Label(new Rect(Screen.width / 2 + buttonOffset2, Screen.height * screenPercent[1], buttonDimensions.x, buttonDimensions.y), string.Empty, this.tutorialButton);
-        GUI.Label(new Rect(Screen.width / 2 + buttonOffset1, Screen.height * screenPercent[1], buttonDimensions.x, buttonDimensions.y), string.Empty, this.trophiesButton);
+        GUI.Label(new Rect(Screen.width / 2 + rightButtonOffset, Screen.height * screenPercent[1], buttonDimensions.x, buttonDimensions.y), string.Empty, this.tutorialButton);
+        GUI.Label(new Rect(Screen.width / 2 + leftButtonOffset, Screen.height * screenPercent[1], buttonDimensions.x, buttonDimensions.y), string.Empty, this.trophiesButton);
         GUI.Label(new Rect(Screen.width / 2 - this.buttonDimensions.x / 2.0f, Screen.height * screenPercent[2], buttonDimensions.x, buttonDimensions.y), string.Empty, this.creditsButton);
     }
 
@@ -338,7 +338,7 @@ public class MainMenu : MonoBehaviour {
     {
         // Normal Mode
         if (GUI.Button(
-                new Rect(Screen.width / 2 + buttonOffset1, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
+                new Rect(Screen.width / 2 + leftButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
                 string.Empty,
                 this.normalGameButton) && !loadLock)
         {
@@ -362,7 +362,7 @@ public class MainMenu : MonoBehaviour {
             // Hard mode unlocks only after the game is complete, and always shows the tip panel
             // before its confirm dialog.
             if (GUI.Button(
-                    new Rect(Screen.width / 2 + buttonOffset2, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
+                    new Rect(Screen.width / 2 + rightButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
                     string.Empty,
                     this.HardGameButton) && !loadLock)
             {
@@ -372,7 +372,7 @@ public class MainMenu : MonoBehaviour {
         }
         else
         {
-            GUI.Label(new Rect(Screen.width / 2 + buttonOffset2, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.inactiveHardModeButton);
+            GUI.Label(new Rect(Screen.width / 2 + rightButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.inactiveHardModeButton);
         }
 
         // Back
@@ -404,14 +404,14 @@ public class MainMenu : MonoBehaviour {
     private void NewGameScreenAsLabels()
     {
         GUI.color = new Color(0.5f, 0.5f, 0.5f, 1f);
-        GUI.Label(new Rect(Screen.width / 2 + buttonOffset1, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.normalGameButton);
+        GUI.Label(new Rect(Screen.width / 2 + leftButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.normalGameButton);
         if (ProgressTracker.progressTracker.IsGameComplete())
         {
-            GUI.Label(new Rect(Screen.width / 2 + buttonOffset2, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.HardGameButton);
+            GUI.Label(new Rect(Screen.width / 2 + rightButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.HardGameButton);
         }
         else
         {
-            GUI.Label(new Rect(Screen.width / 2 + buttonOffset2, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.inactiveHardModeButton);
+            GUI.Label(new Rect(Screen.width / 2 + rightButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y), string.Empty, this.inactiveHardModeButton);
         }
         GUI.Label(new Rect(Screen.width / 2 - this.buttonDimensions.x / 2.0f, Screen.height * screenPercent[2], buttonDimensions.x, buttonDimensions.y), string.Empty, this.backButton);
         GUI.Label(new Rect(Screen.width / 2 - this.buttonDimensions.x / 2.0f, Screen.height * screenPercent[1], buttonDimensions.x, buttonDimensions.y), string.Empty, this.tutorialButton);
@@ -423,7 +423,7 @@ public class MainMenu : MonoBehaviour {
     {
         // Select Level
         if (GUI.Button(
-                new Rect(Screen.width / 2 + this.buttonOffset1, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
+                new Rect(Screen.width / 2 + this.leftButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
                 string.Empty,
                 this.levelSelectButton) && !loadLock)
         {
@@ -434,7 +434,7 @@ public class MainMenu : MonoBehaviour {
 
         // Shop
         if (GUI.Button(
-                new Rect(Screen.width / 2 + this.buttonOffset2, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
+                new Rect(Screen.width / 2 + this.rightButtonOffset, Screen.height * screenPercent[0], buttonDimensions.x, buttonDimensions.y),
                 string.Empty,
                 this.shopButton) && !loadLock)
         {
@@ -521,8 +521,8 @@ public class MainMenu : MonoBehaviour {
                     Screen.width * panelDimensions.x,
                     Screen.height * panelDimensions.y);
                 Rect hardTextRect = new Rect(
-                    hardPanelRect.x + Screen.width * textoffset.x,
-                    hardPanelRect.y + Screen.height * textoffset.y,
+                    hardPanelRect.x + Screen.width * textOffset.x,
+                    hardPanelRect.y + Screen.height * textOffset.y,
                     Screen.width * textDimensions.x,
                     Screen.height * textDimensions.y);
                 Rect hardInfoButtonRect = new Rect(

@@ -86,9 +86,9 @@ public class PlayerShip : MonoBehaviour
 		
 		PositionPanels();
 		
-		Vector3 cam = Camera.mainCamera.WorldToScreenPoint(Vector3.right * radius);
+		Vector3 edgeOfRadius = Camera.mainCamera.WorldToScreenPoint(Vector3.right * radius);
 		// screenRadiusSq is a square, so its value does not depend on the sign of this difference.
-		screenRadius = Screen.width / 2.0f - cam.x;// This should really be half width - screen space of radius of ship
+		screenRadius = Screen.width / 2.0f - edgeOfRadius.x;// This should really be half width - screen space of radius of ship
 		screenRadiusSq = screenRadius * screenRadius;
 		screenPosition = ClickTracker.ConvertWorldToScreen(transform.position);
 		

@@ -21,14 +21,14 @@ public class ProjectileManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// DistanceToLine gives a squared distance, so screenWidth is compared as a squared value.
+	/// SqDistanceToLine gives a squared distance, so screenWidth is compared as a squared value.
 	/// </summary>
 	public static bool ShieldToPointCollision (Vector2 p, Shield s) {
-		float dist = DistanceToLine (s.screenStartPoint, s.screenEndPoint, p);
-		return dist < s.screenWidth;
+		float sqDist = SqDistanceToLine (s.screenStartPoint, s.screenEndPoint, p);
+		return sqDist < s.screenWidth;
 	}
 	
-	static float DistanceToLine (Vector2 startPoint, Vector2 endPoint, Vector2 p) {
+	static float SqDistanceToLine (Vector2 startPoint, Vector2 endPoint, Vector2 p) {
 		float lSqMag, projFactor;
 		lSqMag = (startPoint - endPoint).sqrMagnitude;
 		if (lSqMag == 0.0) return (p - startPoint).sqrMagnitude;

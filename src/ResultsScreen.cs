@@ -21,8 +21,8 @@ public class ResultsScreen : MonoBehaviour {
 	public Vector2 newScoreOffset = new Vector2(0f, 0f);
 	public Vector2 newScoreDimensions = new Vector2(0.12f, 0.05f);
 
-	private float buttonOffset1 = -0.48333f;
-	private float buttonOffset2 = 0.05f;
+	private float leftButtonOffset = -0.48333f;
+	private float rightButtonOffset = 0.05f;
 	private Vector2 buttonDimensions = new Vector2(0.4333f, 0.09368f);
 
 	public float numberTickDuration = 1f;
@@ -48,8 +48,8 @@ public class ResultsScreen : MonoBehaviour {
 
 		// These button values start as fractions of the screen and are scaled to pixels once here.
 		// Later screen size changes are not reflected.
-		buttonOffset1 *= Screen.width;
-		buttonOffset2 *= Screen.width;
+		leftButtonOffset *= Screen.width;
+		rightButtonOffset *= Screen.width;
 		buttonDimensions.x *= Screen.width;
 		buttonDimensions.y *= Screen.height;
 	}
@@ -166,7 +166,7 @@ public class ResultsScreen : MonoBehaviour {
 		// The load only happens while loadLock is clear, so repeated clicks before the scene
 		// changes trigger a single load. The button is still drawn and plays no sound once locked,
 		// because the click check runs first.
-		if (GUI.Button(new Rect(Screen.width / 2 + buttonOffset1, 0, buttonDimensions.x, buttonDimensions.y), string.Empty, menuButton) && !loadLock){
+		if (GUI.Button(new Rect(Screen.width / 2 + leftButtonOffset, 0, buttonDimensions.x, buttonDimensions.y), string.Empty, menuButton) && !loadLock){
 			SoundManager.soundManager.PlayButtonClick(SoundManager.MenuClicks.BOOP);
 			// The menu button reloads the scene named for the last completed level.
 			int completedLevel = ProgressTracker.progressTracker.GetLastCompletedLevel();
@@ -174,7 +174,7 @@ public class ResultsScreen : MonoBehaviour {
 			Application.LoadLevel(levelName);
 			loadLock = true;
 		}
-		if (GUI.Button(new Rect(Screen.width / 2 + buttonOffset2, 0, buttonDimensions.x, buttonDimensions.y), string.Empty, nextButton) && !loadLock){
+		if (GUI.Button(new Rect(Screen.width / 2 + rightButtonOffset, 0, buttonDimensions.x, buttonDimensions.y), string.Empty, nextButton) && !loadLock){
 			
 			SoundManager.soundManager.PlayButtonClick(SoundManager.MenuClicks.BEEP);
 			if (ProgressTracker.progressTracker.WasLastLevelTheEnd()){

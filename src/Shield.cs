@@ -135,11 +135,11 @@ public class Shield : MonoBehaviour
 		transform.forward = halfWayVector;
 
 		// Prepare for turning bubble transparent as energy runs out
-		float width = (durationRemaining / maxDuration) * (baseScale * 0.25f) + (baseScale * 0.75f);
+		float widthScale = (durationRemaining / maxDuration) * (baseScale * 0.25f) + (baseScale * 0.75f);
 		Color mainColor = renderer.material.color;
 		mainColor.a = durationRemaining / maxDuration;
 
-		transform.localScale = new Vector3(width, transform.localScale.y, length);
+		transform.localScale = new Vector3(widthScale, transform.localScale.y, length);
 		// The texture repeats once per tilingWidth units: a length of 10 gives 2 repeats.
 		renderer.material.mainTextureScale = new Vector2(renderer.material.mainTextureScale.x, length / tilingWidth);
 		renderer.material.color = mainColor;

@@ -33,8 +33,8 @@ public class ShopMenu : MonoBehaviour
     /// </summary>
     private float intervalMod = 0.0901536f;
     private float markerIntervalMod = 0.05060378f;
-    private float buttonOffset1 = -.48333f;
-    private float buttonOffset2 = 0.05f;
+    private float leftButtonOffset = -.48333f;
+    private float rightButtonOffset = 0.05f;
     private Vector2 buttonDimensions = new Vector2(.4333f, .09367f);
 
     // Bottom Buttons
@@ -43,12 +43,12 @@ public class ShopMenu : MonoBehaviour
     /// <summary>
     /// Fraction of the width, left of centre; about 0.0833 of the width from the left edge.
     /// </summary>
-    private float buttonOffset3 = -.41666f;
+    private float storeItemOffset = -.41666f;
     /// <summary>
     /// Scaled by the height, not the width: it is added to Screen.height, so the purchase button's
     /// top edge sits about 10% above the bottom.
     /// </summary>
-    private float buttonOffset4 = -.09953f;
+    private float purchaseButtonOffset = -.09953f;
 
     // Marker
     public GUIStyle upgradeMarkerLabel;
@@ -101,10 +101,10 @@ public class ShopMenu : MonoBehaviour
         markerPositionOffset.x *= Screen.width;
         markerPositionOffset.y *= Screen.height;
 
-        buttonOffset1 *= Screen.width;
-        buttonOffset2 *= Screen.width;
-        buttonOffset3 *= Screen.width;
-        buttonOffset4 *= Screen.height;
+        leftButtonOffset *= Screen.width;
+        rightButtonOffset *= Screen.width;
+        storeItemOffset *= Screen.width;
+        purchaseButtonOffset *= Screen.height;
         buttonDimensions.x *= Screen.width;
         buttonDimensions.y *= Screen.height;
         storeItemWidth *= Screen.width;
@@ -233,7 +233,7 @@ public class ShopMenu : MonoBehaviour
 
         // Draw Buttons
         if (GUI.Button(
-                new Rect(Screen.width / 2 + buttonOffset1, 0, buttonDimensions.x, buttonDimensions.y),
+                new Rect(Screen.width / 2 + leftButtonOffset, 0, buttonDimensions.x, buttonDimensions.y),
                 string.Empty,
                 this.menuButton))
         {
@@ -244,7 +244,7 @@ public class ShopMenu : MonoBehaviour
         // Next level saves before loading; the loadLock check keeps a double tap from loading
         // twice.
         if (GUI.Button(
-                new Rect(Screen.width / 2 + buttonOffset2, 0, buttonDimensions.x, buttonDimensions.y),
+                new Rect(Screen.width / 2 + rightButtonOffset, 0, buttonDimensions.x, buttonDimensions.y),
                 string.Empty,
                 this.nextButton) && !loadLock)
         {
@@ -258,7 +258,7 @@ public class ShopMenu : MonoBehaviour
         if (this.CanBuy())
         {
             if (GUI.Button(
-                new Rect(0, Screen.height + buttonOffset4, storeItemWidth, buttonDimensions.y),
+                new Rect(0, Screen.height + purchaseButtonOffset, storeItemWidth, buttonDimensions.y),
                 string.Empty,
                 this.purchaseButton))
             {
@@ -269,7 +269,7 @@ public class ShopMenu : MonoBehaviour
         else
         {
             GUI.Label(
-                new Rect(0, Screen.height + buttonOffset4, storeItemWidth, buttonDimensions.y),
+                new Rect(0, Screen.height + purchaseButtonOffset, storeItemWidth, buttonDimensions.y),
                 string.Empty,
                 this.inactivePurchaseButton);
         }
@@ -288,7 +288,7 @@ public class ShopMenu : MonoBehaviour
                 // Highlighting the selected item tints only that button; the colour is set back to
                 // white straight after.
                 GUI.color = Color.green;
-                if (GUI.Button(new Rect(Screen.width / 2 + buttonOffset3, buttonTop, widths[i], storeItemHeight), string.Empty, storeItems[i]))
+                if (GUI.Button(new Rect(Screen.width / 2 + storeItemOffset, buttonTop, widths[i], storeItemHeight), string.Empty, storeItems[i]))
                 {
                     this.PlayClickSound();
                     this.SelectItem(i);
@@ -298,7 +298,7 @@ public class ShopMenu : MonoBehaviour
             }
             else
             {
-                if (GUI.Button(new Rect(Screen.width / 2 + buttonOffset3, buttonTop, widths[i], storeItemHeight), string.Empty, storeItems[i]))
+                if (GUI.Button(new Rect(Screen.width / 2 + storeItemOffset, buttonTop, widths[i], storeItemHeight), string.Empty, storeItems[i]))
                 {
                     this.PlayClickSound();
                     this.SelectItem(i);

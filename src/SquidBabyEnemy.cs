@@ -10,7 +10,7 @@ public class SquidBabyEnemy : BaseEnemy {
 	public bool shooting;
 	public AnimationController eggAnimation;
 	
-	float startTime;
+	float swayStartTime;
 	float swayMod = 1.0f;
 	
 	protected override void Update () {
@@ -19,7 +19,7 @@ public class SquidBabyEnemy : BaseEnemy {
 		} else {
 			// The time, scaled by swayMod, is wrapped to one 2π cycle so Sin stays accurate over
 			// long runs; swayMod varies speed and direction per enemy.
-			float cycleTime = Mathf.Repeat ((Time.time - startTime) * swayMod, 2 * Mathf.PI);
+			float cycleTime = Mathf.Repeat ((Time.time - swayStartTime) * swayMod, 2 * Mathf.PI);
 			Vector3 sway = new Vector3 (Mathf.Sin (cycleTime)*2, 0, 0);
 			transform.position += Vector3.forward * moveSpeed * Time.deltaTime + sway * Time.deltaTime;
 			// The egg hatches on its own once it crosses z = 0.
@@ -102,7 +102,7 @@ public class SquidBabyEnemy : BaseEnemy {
 		if (Random.value < .5f) {
 			swayMod *= -1;
 		}
-		startTime = Time.time;
+		swayStartTime = Time.time;
 		
 		eggAnimation.PlayAnimation (0);
 		eggAnimation.gameObject.active = true;

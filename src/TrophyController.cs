@@ -438,10 +438,10 @@ public class TrophyController : MonoBehaviour
 		
 		if(description.normal.background != null)
 		{
-			Color temp = Color.white;
+			Color descriptionColor = Color.white;
 			// The description fades with the panel by tying its alpha to the transition progress.
-			temp.a = GetTransitionTime();
-			GUI.color = temp;
+			descriptionColor.a = GetTransitionTime();
+			GUI.color = descriptionColor;
 			
 			if(showingDescription)
 			{
