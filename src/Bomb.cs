@@ -54,7 +54,7 @@ public class Bomb : MonoBehaviour
 		ClickTracker.clickTracker.ClickHoldListeners.Add(new ClickTracker.ClickEvent(ChargeBomb));
 		ClickTracker.clickTracker.ClickHoldEndListeners.Add(new ClickTracker.ClickEvent(EndCharge));
 		
-		animationController = (GetComponent("AnimationController") as AnimationController);
+		animationController = GetComponent<AnimationController>();
 		animationController.clips = new AnimationClip2D[2];
 		animationController.clips[0] = new AnimationClip2D(0, 3);
 		animationController.clips[0].animationStyle = AnimationClip2D.AnimationStyle.Loop;

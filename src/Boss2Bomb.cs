@@ -96,7 +96,7 @@ public class Boss2Bomb : BaseEnemy {
 	}
 	
 	public void BombDetonation(){
-		SpecialEffect e = deathEffectPool.GetAvailable() as SpecialEffect;
+		SpecialEffect e = deathEffectPool.GetAvailable();
 		if (e) {
 			e.PlayEffect(transform.position);
 		}

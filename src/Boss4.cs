@@ -379,7 +379,7 @@ public class Boss4 : BaseEnemy
 	public void SpawnSquid()
 	{
 		lastSpawnTime = Time.time;
-		BaseEnemy newEnemy = squidPool.GetAvailable() as BaseEnemy;
+		BaseEnemy newEnemy = squidPool.GetAvailable();
 		if(newEnemy)
 		{
 			newEnemy.Reset();

@@ -39,7 +39,7 @@ public class CannonBall : MonoBehaviour
 		// Each cannon upgrade level raises the top speed by 2: level 1 allows up to 8.
 		maxSpeed = 6f + (ProgressTracker.progressTracker.GetUpgradeLevel(ProgressTracker.UpgradeType.CANNON) * 2f);
 		
-		animationController = GetComponent("AnimationController") as AnimationController;
+		animationController = GetComponent<AnimationController>();
 		
 		animationController.currentAnimation = new AnimationClip2D(0, 3);
 		animationController.currentAnimation.animationStyle = AnimationClip2D.AnimationStyle.Oscillate;

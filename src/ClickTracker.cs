@@ -456,7 +456,7 @@ public class ClickTracker : MonoBehaviour {
 	
 	public static Vector3 GetMainInputWorldPosition() {
 		
-		return ConvertScreenCoordsToWorld( (Vector3)Touches.GetTouch( 0 ).position );
+		return ConvertScreenCoordsToWorld( Touches.GetTouch( 0 ).position );
 	}
 	
 	/// <summary>

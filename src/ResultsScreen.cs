@@ -103,7 +103,7 @@ public class ResultsScreen : MonoBehaviour {
 
 	public int GetNumberOfCharacter(int number){
 		int digits = 1;
-		float n = (float) number;
+		float n = number;
 		// Counts decimal digits by dividing a float copy until it drops below 1, so 0 and any
 		// negative number report one digit. For example, 1111 goes 111.1, 11.11, 1.111, 0.1111,
 		// which gives 4.

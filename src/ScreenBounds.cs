@@ -16,8 +16,8 @@ public class ScreenBounds : MonoBehaviour {
 			screenBounds = this;
 		}
 		
-		Vector2 topLeft = (Vector2) ClickTracker.ConvertScreenCoordsToWorld( Vector2.zero );
-		Vector2 bottomRight = (Vector2) ClickTracker.ConvertScreenCoordsToWorld( new Vector2(Screen.width, Screen.height) );
+		Vector2 topLeft = ClickTracker.ConvertScreenCoordsToWorld( Vector2.zero );
+		Vector2 bottomRight = ClickTracker.ConvertScreenCoordsToWorld( new Vector2(Screen.width, Screen.height) );
 		Vector2 min = new Vector2( Mathf.Min (topLeft.x, bottomRight.x), Mathf.Min(topLeft.y, bottomRight.y) );
 		Vector2 max = new Vector2( Mathf.Max (topLeft.x, bottomRight.x), Mathf.Max(topLeft.y, bottomRight.y) );
 		

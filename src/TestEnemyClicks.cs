@@ -32,7 +32,7 @@ public class TestEnemyClicks : MonoBehaviour {
 		swiping = false;
 		
 		//test to see if the user clicked on the player
-		if( !enemyManager.PointToPlayerCollision( (Vector2)swipe.swipePoints[0] ) ) {
+		if( !enemyManager.PointToPlayerCollision( swipe.swipePoints[0] ) ) {
 			
 			//if it didn't, search through all the swiped enemies and remove them
 			foreach( BaseEnemy enemy in swipedEnemies ) {

@@ -136,11 +136,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return gameObject.audio; } }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in gameObject.components) if (c && c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 	}
 
