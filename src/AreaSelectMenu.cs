@@ -226,8 +226,8 @@ public class AreaSelectMenu : MonoBehaviour {
       Rect nameLabelRect = new Rect(rect.x + nameXOffset * Screen.width,
           rect.y + nameYOffset * Screen.height, nameWidthPercent * Screen.width,
           nameHeightPercent * Screen.height);
-      // Index clamped to 0..26, so at most 27 distinct name textures are shown.
-      areaName.normal.background = areaNameTextures[Mathf.Clamp(frame, 0, 26)];
+      // Index clamped to 0..LAST_LEVEL (26), so at most 27 distinct name textures are shown.
+      areaName.normal.background = areaNameTextures[Mathf.Clamp(frame, 0, ProgressTracker.LAST_LEVEL)];
       GUI.Label(nameLabelRect, "", areaName);
       int pieces = GetTrophyPiecesFromLevel(frame);
       if (inSectionLevel != 5) {

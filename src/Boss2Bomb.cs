@@ -134,8 +134,7 @@ public class Boss2Bomb : BaseEnemy {
 				collision.collidable = false;
 				// A live bomb plays clip 1 and an enemy bomb plays clip 3; the death sound plays
 				// either way.
-				int a = (!enemyBomb) ? 1 : 3;
-				animationController.PlayAnimation(a);
+				animationController.PlayAnimation(enemyBomb ? 3 : 1);
 				SoundManager.soundManager.PlayEnemyDeathSound();
 			} else {
 				armed = true;
@@ -157,8 +156,7 @@ public class Boss2Bomb : BaseEnemy {
 		// Reset plays the growing clip for its kind, so the animation matches the kind rolled
 		// here.
 		enemyBomb = Random.Range(0, 2) == 0;
-		int i = (!enemyBomb) ? 0 : 2;
-		animationController.PlayAnimation(i);
+		animationController.PlayAnimation(enemyBomb ? 2 : 0);
 		// Stays non-collidable until the fuse runs out and Update turns collision back on.
 		collision.collidable = false;
 	}

@@ -128,8 +128,7 @@ public class Boss3Web : BaseEnemy
 	{
 		charging = true;
 		SetConnectorsSprite(true);
-		int frameNum = (type1 ? 2:3);
-		animationController.PlayAnimation(frameNum);
+		animationController.PlayAnimation(type1 ? 2 : 3);
 	}
 	/// <summary>
 	/// Ends the acid charge; calable by other scripts
@@ -286,7 +285,6 @@ public class Boss3Web : BaseEnemy
 		parent = null;
 		parentHead = null;
 		charging = false;
-		isBomb = false;
 		animationController.PlayAnimation(0);
 		SetConnectorsSprite(false);
 	}
@@ -310,7 +308,7 @@ public class Boss3Web : BaseEnemy
 		connector.renderer.material.mainTextureOffset = pos;
 		connector.renderer.material.mainTextureScale = size;
 		
-		index = type1 ? 4: 4;
+		index = 4;
 		
 		pos = new Vector2(animationController.customFrames[index].xMin,animationController.customFrames[index].yMin); 
 		size = new Vector2(animationController.customFrames[index].width,animationController.customFrames[index].height);  

@@ -100,7 +100,7 @@ public class ClickTracker : MonoBehaviour {
 	public static bool WasBackPressed() {
 		// Holding Escape still reports a press only once every BACK_DELAY seconds. For example, a
 		// press at 10.0 blocks further presses until after 11.5.
-		if ( Input.GetKeyDown( KeyCode.Escape )==true && Time.time > lastBackPress+BACK_DELAY ) {
+		if ( Input.GetKeyDown( KeyCode.Escape ) && Time.time > lastBackPress+BACK_DELAY ) {
 			//last back press was far enough ago that we shoud handle the new one
 			lastBackPress = Time.time;
 			return true;

@@ -74,9 +74,9 @@ public class LevelManager : MonoBehaviour {
 	}
 	
 	private void StartMusic(){
-		// Level music is skipped for level 26, for levels where levelNumber % 7 is 5, and for
+		// Level music is skipped for the last level, for levels where levelNumber % 7 is 5, and for
 		// negative level numbers.
-		if(SoundManager.soundManager != null && levelNumber != 26 && levelNumber % 7 != 5 && levelNumber >= 0){
+		if(SoundManager.soundManager != null && levelNumber != ProgressTracker.LAST_LEVEL && levelNumber % 7 != 5 && levelNumber >= 0){
 			SoundManager.soundManager.PlaySong(SoundManager.SoundTracks.LEVEL);
 		}
 	}

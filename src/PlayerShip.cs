@@ -78,8 +78,8 @@ public class PlayerShip : MonoBehaviour
 		
 		// Lives are upgrade level + 1 and hits are upgrade level + 2, so HP upgrade 1 gives 3
 		// hits.
-		currentLives = maxLives = (ProgressTracker.progressTracker.GetUpgradeLevel(ProgressTracker.UpgradeType.LIVES) + 1);
-		currentHits = maxHits = (ProgressTracker.progressTracker.GetUpgradeLevel(ProgressTracker.UpgradeType.HP) + 2);
+		currentLives = maxLives = (ProgressTracker.progressTracker.GetUpgradeLevel(ProgressTracker.UpgradeType.LIVES) + BASE_LIVES);
+		currentHits = maxHits = (ProgressTracker.progressTracker.GetUpgradeLevel(ProgressTracker.UpgradeType.HP) + BASE_HP);
 		
 		animationController = GetComponent<AnimationController>();
 		SetupAnimationClips();
@@ -98,8 +98,7 @@ public class PlayerShip : MonoBehaviour
 	
 	private void PositionPanels()
 	{
-		float panelOffset = lifeMarkers[0].lossyScale.z;
-		panelOffset = hpMarkers[0].lossyScale.z;
+		float panelOffset = hpMarkers[0].lossyScale.z;
 		
 		// Panels are pinned to the left and right game edges and shifted in z by one marker per
 		// slot. The lives panel gets one extra slot.
@@ -235,7 +234,7 @@ public class PlayerShip : MonoBehaviour
 	{
 		pill.position = transform.position;
 		pill.localScale = pillStartingScale;
-		pillVelocity = Vector3.zero * 2;
+		pillVelocity = Vector3.zero;
 	}
 	
 	public void MovePill()

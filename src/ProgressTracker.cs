@@ -11,7 +11,7 @@ public class ProgressTracker : MonoBehaviour
 	/// <summary>
 	/// Completing this level sets completedGame, and also hardModeCompleted when in hard mode.
 	/// </summary>
-	public const int LAST_LEVEL = 26;	// Last level BEFORE boss fight
+	public const int LAST_LEVEL = 26;
 
 	/// <summary>
 	/// Upgrade levels run from 0 to 3, and BuyUpgrade stops at 3.

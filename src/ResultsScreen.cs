@@ -68,7 +68,7 @@ public class ResultsScreen : MonoBehaviour {
 		if (instantTick[(int) tickPhase]){
 			percentToTickComplete = 1.0f;
 		}else{
-			percentToTickComplete = (Time.time - numberTickTimeStart) / numberTickDuration;;
+			percentToTickComplete = (Time.time - numberTickTimeStart) / numberTickDuration;
 		}
 		switch (tickPhase){
 			case TickPhase.Enemies:
@@ -84,7 +84,7 @@ public class ResultsScreen : MonoBehaviour {
 				displayTotals[3] = Mathf.Clamp(previousHighScore,0,100000);	
 				break;
 			case TickPhase.creditsGained:
-				displayTotals[4] = (int) Mathf.Lerp(0, Mathf.Clamp( enemyPoints + trophyPoints - previousHighScore, 0, 100000), percentToTickComplete);	
+				displayTotals[4] = (int) Mathf.Lerp(0, moneyGained, percentToTickComplete);	
 				break;
 			case TickPhase.totalCredits:
 				// The credit total counts up from the current money minus the credits this run gained.
@@ -161,8 +161,6 @@ public class ResultsScreen : MonoBehaviour {
 		float boxHeight = 1f - .16f - margin;
 		GUI.Label (new Rect(0,topMargin,Screen.width,Screen.height * boxHeight), string.Empty, panel);
 
-		bool belowGround = ProgressTracker.progressTracker.WasLastLevelTheEnd();
-
 		// The load only happens while loadLock is clear, so repeated clicks before the scene
 		// changes trigger a single load. The button is still drawn and plays no sound once locked,
 		// because the click check runs first.
@@ -187,8 +185,7 @@ public class ResultsScreen : MonoBehaviour {
 
 		// Every row is right-aligned as though it held four digits. A longer number pushes past
 		// resultsLeftAlignedPercent.
-		int test = 1111;
-		float digitWidth = GetNumberWidth(test);
+		float digitWidth = GetNumberWidth(1111);
 		float xPos = resultsLeftAlignedPercent - digitWidth;
 		for (int i = 0; i <= (int) tickPhase; i++){
 			DrawNumber(displayTotals[i], xPos, resultsScreenYPercents[i]);

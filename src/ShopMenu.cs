@@ -113,8 +113,6 @@ public class ShopMenu : MonoBehaviour
     void Update()
     {
 
-        // Unused.
-        Vector2 delta = ClickTracker.mouseScreenPosition - ClickTracker.prevMouseScreenPosition;
         if (ClickTracker.WasBackPressed())
         {
             // Progress is saved before leaving so purchases persist.
@@ -169,7 +167,7 @@ public class ShopMenu : MonoBehaviour
             // Buyable only with a valid selection, the upgrade below its max level of 3, and
             // enough money.
             success = (selectedItem >= 0 && selectedItem < 6 &&
-                        ProgressTracker.progressTracker.GetUpgradeLevel(this.selectedItem) < 3 &&
+                        ProgressTracker.progressTracker.GetUpgradeLevel(this.selectedItem) < ProgressTracker.maxUpgradeLevel &&
                         ProgressTracker.progressTracker.GetUpgradeCost(this.selectedItem) <= ProgressTracker.progressTracker.GetMoney());
         }
 
@@ -179,15 +177,15 @@ public class ShopMenu : MonoBehaviour
     private void GoToNextLevel()
     {
         int highestLevelCompleted = ProgressTracker.progressTracker.GetHighestLevelCompleted();
-        // After level 26 the next stop is credits; any other value loads the level after the
+        // After the last level the next stop is credits; any other value loads the level after the
         // highest one completed.
-        if (highestLevelCompleted == 26)
+        if (highestLevelCompleted == ProgressTracker.LAST_LEVEL)
         {
             Application.LoadLevel("Credits");
         }
         else
         {
-            int nextLevel = ProgressTracker.progressTracker.GetHighestLevelCompleted() + 1;
+            int nextLevel = highestLevelCompleted + 1;
             Application.LoadLevel(ProgressTracker.progressTracker.GetLevelName(nextLevel));
         }
     }
@@ -338,7 +336,7 @@ public class ShopMenu : MonoBehaviour
                 this.descriptionLabels[selectedItem]);
 
             // Draw Price
-            if (ProgressTracker.progressTracker.GetUpgradeLevel(selectedItem) < 3)
+            if (ProgressTracker.progressTracker.GetUpgradeLevel(selectedItem) < ProgressTracker.maxUpgradeLevel)
             {
                 this.DrawNumber(ProgressTracker.progressTracker.GetUpgradeCost(this.selectedItem), this.pricePos.x, this.pricePos.y);
             }

@@ -262,7 +262,6 @@ public class TrophyController : MonoBehaviour
 		switchStartTime = Time.time + switchDuration;
 		switching = false;
 		trophies[displayedTrophy].transform.position = onScreenPoint.transform.position;
-		trophies[displayedTrophy].transform.position = onScreenPoint.transform.position;
 		
 		CheckLights();
 		ChangeDescription();

@@ -71,7 +71,6 @@ public class TutorialLevelManager : LevelManager {
 	public override void Start(){
 		base.Start();
 		DeactivateControllers();
-		DeactivateControllers();
 		PlayerShip.playerShip.ShowShip();
 		hpPanelHighlight.gameObject.active = livesPanelHighlight.gameObject.active = false;
 	}
@@ -101,7 +100,6 @@ public class TutorialLevelManager : LevelManager {
 		bombController.SetActivated(false);
 		cannonController.SetActivated(false);
 		lightningController.SetActivated(false);
-		cannonController.SetActivated(false);
 		shieldController.SetActivated(false);
 	}
 
@@ -458,8 +456,7 @@ public class TutorialLevelManager : LevelManager {
 			GUI.Label(new Rect((infoPanelPosition.x + tipOffset.x) * Screen.width, (infoPanelPosition.y + tipOffset.y) * Screen.height,
 								tipDimensions.x * Screen.width, tipDimensions.y * Screen.height),
 								string.Empty, displayedTip);
-			bool hasContinue = HasContinueButton();
-			if (hasContinue){
+			if (HasContinueButton()){
 				
 				// This button only draws; the clicks it receives are not checked.
 				GUI.Button(new Rect((infoPanelPosition.x + continueButtonOffset.x) * Screen.width, (infoPanelPosition.y + continueButtonOffset.y) * Screen.height,

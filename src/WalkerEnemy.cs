@@ -107,8 +107,7 @@ public class WalkerEnemy : BaseEnemy
             {
                 state = State.closing;
                      
-                int animation = flipped ? 2 : 5;
-                animationController.PlayAnimation(animation);
+                animationController.PlayAnimation(flipped ? 2 : 5);
              
                 // Enemies are launched when the opening clip completes, at the same moment the
                 // closing clip starts.
@@ -138,8 +137,7 @@ public class WalkerEnemy : BaseEnemy
         lastShotTime = Time.time;
         state = State.firing;
      
-        int animation = flipped ? 1 : 6;
-        animationController.PlayAnimation(animation);
+        animationController.PlayAnimation(flipped ? 1 : 6);
     }
      
     // Create a shot after its animation is done!
