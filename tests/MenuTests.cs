@@ -157,11 +157,11 @@ public class MenuTests
 	{
 		Phone phone = WonLevel(1, 40, 0);
 		phone.Do("load AreaSelect", "wait 1");
-		Assert.Equal(2f, ((AreaSelectMenu)Object.FindObjectOfType(typeof(AreaSelectMenu))).scrollPosition);
+		Assert.Equal(2f, World.Find<AreaSelectMenu>().scrollPosition);
 		string gui = phone.Gui();
 		Assert.Equal(4, gui.Split('\n').Count(l => l.StartsWith("label lockOverlay")));
 		phone.Do("swipe 450 200 450 600 0.5", "wait 120");
-		AreaSelectMenu menu = (AreaSelectMenu)Object.FindObjectOfType(typeof(AreaSelectMenu));
+		AreaSelectMenu menu = World.Find<AreaSelectMenu>();
 		Assert.True(menu.scrollPosition > 2);
 		Assert.Equal(System.Math.Round(menu.scrollPosition), menu.scrollPosition);
 		phone.Do("swipe 450 700 450 100 0.5", "wait 1");
@@ -182,7 +182,7 @@ public class MenuTests
 		for (int piece = 5; piece < 10; piece++) Tracker.AcquireTrophyPiece(piece);
 		phone.Do("load Trophies", "wait 1");
 		Assert.Contains("texture lock", phone.Gui());
-		TrophyController room = (TrophyController)Object.FindObjectOfType(typeof(TrophyController));
+		TrophyController room = World.Find<TrophyController>();
 		Assert.DoesNotContain("label downArrow", phone.Do("press infoPanel", "gui"));
 		Assert.Equal(TrophyController.TransitionState.Hidden, room.transitionState);
 		phone.Do("press rightArrowStyle", "wait 2");

@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>The tutorial, started from the main menu.</summary>
 public class TutorialTests
 {
-	static TutorialLevelManager Tutorial { get { return (TutorialLevelManager)Object.FindObjectOfType(typeof(TutorialLevelManager)); } }
+	static TutorialLevelManager Tutorial { get { return World.Find<TutorialLevelManager>(); } }
 
 	/// <summary>From the menu through the four tips to the cannon phase.</summary>
 	static Phone ToCannon()
