@@ -440,7 +440,7 @@ public class Boss4 : BaseEnemy
     
     public override void Reset()
     {
-		base.gameObject.SetActiveRecursively(true);
+		gameObject.SetActiveRecursively(true);
 		state = State.Entering;
     }
     
