@@ -77,17 +77,16 @@ public class Boss3Web : BaseEnemy
 	/// </returns>
 	public bool IsEnd()
 	{
-		// A child counts as gone when the slot is empty or its object is inactive. Pooled webs are
-		// deactivated, not destroyed, so a stale reference can remain here.
-		bool firstGone = children[0]==null;
-		if(!firstGone)
-			firstGone = !children[0].gameObject.active;
-		
-		bool secondGone = children[1]==null;
-		if(!secondGone)
-			secondGone = !children[1].gameObject.active;
-		
-		return firstGone && secondGone;
+		return IsChildGone(0) && IsChildGone(1);
+	}
+	
+	/// <summary>
+	/// A child counts as gone when the slot is empty or its object is inactive. Pooled webs are
+	/// deactivated, not destroyed, so a stale reference can remain here.
+	/// </summary>
+	bool IsChildGone(int side)
+	{
+		return children[side]==null || !children[side].gameObject.active;
 	}
 	/// <summary>
 	/// Returns if there is an avaialble side for this web
@@ -97,16 +96,9 @@ public class Boss3Web : BaseEnemy
 	/// </returns>
 	public bool CanSpawn()
 	{
-		bool firstGone = children[0]==null;
-		if(!firstGone)
-			firstGone = !children[0].gameObject.active;
-		
-		bool secondGone = children[1]==null;
-		if(!secondGone)
-			secondGone = !children[1].gameObject.active;
 		// generation is at most lastGeneration (2) for a node that can branch, so a tree is at
 		// most three generations deep counting the root.
-		return (firstGone || secondGone) && generation<lastGeneration;	
+		return (IsChildGone(0) || IsChildGone(1)) && generation<lastGeneration;	
 	}
 	/// <summary>
 	/// Returns if this object is vulnerable to being killed by normal bullets
