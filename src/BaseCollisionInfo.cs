@@ -122,7 +122,7 @@ public class BaseCollisionInfo : MonoBehaviour {
 	/// <returns>
 	/// A <see cref="System.Single"/>
 	/// </returns>
-	protected static float SqDistanceToLine(Vector2 startPoint, Vector2 endPoint, Vector2 p)
+	public static float SqDistanceToLine(Vector2 startPoint, Vector2 endPoint, Vector2 p)
 	{
 		Vector2 w = startPoint - endPoint;
 		float l2 = w.sqrMagnitude;

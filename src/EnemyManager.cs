@@ -104,19 +104,4 @@ public class EnemyManager : MonoBehaviour {
 		totalRadius *= totalRadius;
 		return sqDistance < totalRadius;
 	}
-	
-	/// <summary>
-	/// Returns the squared distance from p to the segment, clamped to its ends; a zero-length
-	/// segment is treated as a point.
-	/// </summary>
-	static float SqDistanceToLine (Vector2 startPoint, Vector2 endPoint, Vector2 p) {
-		float lSqMag, projFactor;
-		lSqMag = (startPoint - endPoint).sqrMagnitude;
-		if (lSqMag == 0.0) return (p - startPoint).sqrMagnitude;
-		projFactor = Vector2.Dot (p - startPoint, endPoint - startPoint) / lSqMag;
-		if (projFactor < 0.0) return (p - startPoint).sqrMagnitude;
-		if (projFactor > 1.0) return (p - endPoint).sqrMagnitude;
-		Vector2 projection = startPoint + projFactor * (endPoint - startPoint);
-		return (p - projection).sqrMagnitude;
-	}
 }
