@@ -101,50 +101,18 @@ public class ResultsScreen : MonoBehaviour {
 		}
 	}
 
-	public int GetNumberOfCharacter(int number){
-		int digits = 1;
-		float n = number;
-		// Counts decimal digits by dividing a float copy until it drops below 1, so 0 and any
-		// negative number report one digit. For example, 1111 goes 111.1, 11.11, 1.111, 0.1111,
-		// which gives 4.
-		while ( (n /= 10.0f) >= 1.0f){
-			digits++;
-		}
-		return digits;
-	}
-
 	public float GetNumberWidth(int number){
-		return GetNumberOfCharacter(number) * characterWidthPercent;
-	}
-
-	/// <summary>
-	/// Fills digits from the rightmost slot backwards. For zero or a negative input only slot 0 is
-	/// set, so the array is always {0}.
-	/// </summary>
-	public int[] GetDigits(int number){
-		int n = number;
-		int charCount = GetNumberOfCharacter(number);
-		int[] digits = new int[charCount];
-		int index = charCount - 1;
-		if (n > 0){
-			for (; n > 0; n /= 10){
-				int d = n % 10;
-				digits [index--] = d;
-			}
-		}else{
-			digits[0] = 0;
-		}
-		return digits;
+		return TextUtils.GetNumberOfCharacter(number) * characterWidthPercent;
 	}
 
 	private void DrawNumber(int number, float screenXPercent, float screenYPercent){
 		int width = (int) (characterWidthPercent * Screen.width);
 		int height = (int) (characterHeightPercent * Screen.height);
 
-		int numCount = GetNumberOfCharacter(number);
+		int numCount = TextUtils.GetNumberOfCharacter(number);
 
 		Rect area = new Rect(Screen.width * screenXPercent, Screen.height * screenYPercent, width, height);
-		int [] digits = GetDigits(number);
+		int [] digits = TextUtils.GetDigits(number);
 		for (int i = 0; i < numCount; i++){
 			// Each digit is drawn by indexing numberLabels with its value, so the array needs a
 			// style for each digit from 0 to 9.
